@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty singleton; it adds nothing beyond SingletonScript.
+/// </summary>
+public class AppleSMS : SingletonScript<AppleSMS>
+{
+
+}

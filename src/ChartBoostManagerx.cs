@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class ChartBoostManagerx : SingletonScript<ChartBoostManagerx>
+{
+	void Start()
+	{
+		ChartBoostAndroid.init ("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
+		// Caches an interstitial at start so a later show has one ready.
+		ChartBoostAndroid.cacheInterstitial (null);
+		
+		DontDestroyOnLoad(this);
+	}
+	
+	public void ShowInterstitial()
+	{
+		ChartBoostAndroid.showInterstitial (null);
+	}
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Follows its parent button's ShowButton/HideButton broadcasts.
+/// </summary>
+public class UIButtonChild : MonoBehaviour
+{ 
+	void ShowButton()
+	{
+		renderer.enabled = true;
+	}
+	
+	void HideButton()
+	{
+		renderer.enabled = false;
+	}
+}
