@@ -4,15 +4,15 @@ public class ChartBoostManagerx : SingletonScript<ChartBoostManagerx>
 {
 	void Start()
 	{
-		ChartBoostAndroid.init ("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
+		ChartboostAndroid.init ("YOUR_CHARTBOOST_APP_ID", "YOUR_CHARTBOOST_APP_SIGNATURE");
 		// Caches an interstitial at start so a later show has one ready.
-		ChartBoostAndroid.cacheInterstitial (null);
+		ChartboostAndroid.cacheInterstitial (null);
 		
 		DontDestroyOnLoad(this);
 	}
 	
 	public void ShowInterstitial()
 	{
-		ChartBoostAndroid.showInterstitial (null);
+		ChartboostAndroid.showInterstitial (null);
 	}
 }

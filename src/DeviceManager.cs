@@ -8,6 +8,7 @@ public class DeviceManager : MonoBehaviour
     public bool simulateIPad = false;
 	public bool simulateJailbroken = false;
     public bool debugMuteAudio = false;
+    public bool amazonAppStore = false;
 
 	private static DeviceManager instance;
     public static DeviceManager i

@@ -52,7 +52,7 @@ public class EndGameScreen : UIScreen {
             string lvl = (DeviceManager.i.IsiPad() || QualitySettings.GetQualityLevel() >= 1) ? "High" : "Low";
             // This overrides the line above, so only the quality level picks High or Low.
             lvl = ((QualitySettings.GetQualityLevel() >= 1) ? "High" : "Low");
-            if (GameManager.i.GameType == GameType.Normal) {
+            if (GameManager.i.GameType == GameType.Arcade) {
                 background.renderer.sharedMaterial.mainTexture = Resources.Load("Textures/End Game Arcade-"+lvl) as Texture2D;
             } else if (GameManager.i.GameType == GameType.Fugitive) {
                 background.renderer.sharedMaterial.mainTexture = Resources.Load("Textures/End Game Fugitive-"+lvl) as Texture2D;
@@ -80,7 +80,7 @@ public class EndGameScreen : UIScreen {
 
 		base.Show();
 		crashPhotoWidget.Show();
-		if (GameManager.i.GameType == GameType.Normal || GameManager.i.GameType == GameType.Fugitive) {
+		if (GameManager.i.GameType == GameType.Arcade || GameManager.i.GameType == GameType.Fugitive) {
 			GameObject button = GameObject.Find ("Save Photo Button");
 			GameObject button2 = GameObject.Find ("Tweet Photo Button");
 			screenshotRenderer.enabled = true;

@@ -123,7 +123,7 @@ public class GameCamera : SingletonScript<GameCamera>
 
   void LateUpdate ()
   {
-    if (SingletonScript<GameManager>.i.GameState == GameState.Running && CameraState == CameraState.FollowingPlayer)
+    if (SingletonScript<GameManager>.i.GameState == GameState.Playing && CameraState == CameraState.FollowingPlayer)
     {
       // Once the player is no longer alive, position is left to the crash coroutines.
       if (player.IsAlive ()) {

@@ -2,21 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public enum GameType {
-  Arcade, 
-  ArcadeMultiplayer,
-  Fugitive,
-  Trivia
-};
-
-public enum EndGameType {
-  Crashed, 
-  FinishedOnline,
-  FinishedOffline,
-  FinishedFast,
-  FinishedCompletedFast
-};
-
 public class GameManager : SingletonScript<GameManager> {
   public static System.Action<bool> newGameEvent;
   public static System.Action<Motorcycle, float> scoreEvent;
@@ -1129,6 +1114,9 @@ public class GameManager : SingletonScript<GameManager> {
       }
     }
     yield return new WaitForSeconds(1f);
+
+    if (SingleplayerGame && MissionManager.i.CurrentMission.completed)
+      yield return MissionsScreen.i.ShowCompleted(true);
   }
 
   public bool CanPause() {

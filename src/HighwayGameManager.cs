@@ -97,7 +97,7 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
             Debugx.Log("ng12");
             if (GameManager.i.MultiplayerGame && MultiplayerManager.i.isServer) {
                 ByteStream stream = new ByteStream();
-                stream.Serialize((int)PacketType.PreSpawnObjects);
+                stream.Serialize((int)PacketType.PRE_SPAWN_OBJECTS);
 
                 // Write order is cars, then hazards, then roadblocks, each at its pool count; the
                 // reader must consume them in the same order.
@@ -470,7 +470,7 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
         // remote is true when this came from a packet, so it is not echoed back to the other peer.
         if (!remote) {
             ByteStream stream = new ByteStream();
-            stream.Serialize((int)PacketType.SpawnObjectAtTime);
+            stream.Serialize((int)PacketType.SPAWN_OBJECT);
             stream.Serialize(type);
             stream.Serialize(index);
             stream.Serialize(laneNumber);

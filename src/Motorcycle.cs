@@ -373,8 +373,8 @@ public class Motorcycle : MonoBehaviour {
 		float boostFOV = 72.0f;
 		float slowDownFOV = 48.0f;
 		
-		// Campaign and Fugitive are the same movement code...
-		if(SingletonScript<GameManager>.i.GameType == GameType.Campaign || SingletonScript<GameManager>.i.GameType == GameType.Fugitive){
+		// Arcade and Fugitive are the same movement code...
+		if(SingletonScript<GameManager>.i.GameType == GameType.Arcade || SingletonScript<GameManager>.i.GameType == GameType.Fugitive){
 			// Boost button logic
 			if(isBoosting && SingletonScript<BoostManager>.i.IsBoostAvailable()){
 				// Eases speed a small step toward 1.2 x MaxSpeed each physics tick, so boosting
@@ -738,7 +738,7 @@ public class Motorcycle : MonoBehaviour {
 			}
 			
 			ByteStream data = new ByteStream();
-			data.Serialize(PacketType.CrashInformation);
+			data.Serialize((int)PacketType.CRASH);
 			data.Serialize(alias);
 			// The crash message is built before it is sent. Traffic and roadside share the vehicle
 			// lines, and other layers keep "crashed".

@@ -86,6 +86,15 @@ public class PushRewardManager : SingletonScript<PushRewardManager>
         EtceteraAndroid.checkForNotifications();
     }
 
+    void OnApplicationPause(bool paused)
+    {
+        if (!paused)
+            CheckForLocalNotifications();
+        else
+            foreach (Notification note in notifications)
+                ScheduleLocalNotifications(note.identifier);
+    }
+
     void OneDayReturnReward()
     {
         var giftDialog = DialogManager.ShowOneButtonDialog("Lil' Spending Money", "Glad to see you healed up after that terrible crash.  Here's 200 Gas Caps to get back on your feet.", "Continue");

@@ -360,7 +360,7 @@ public class TitleManager : SingletonScript<TitleManager>
 			HideMenus();
 		}
 
-		if (buttonType == ButtonType.StartCruise)
+		if (buttonType == ButtonType.NewGame)
 		{
 			StartCoroutine("ShowGameTypesHelper");
 		}
@@ -374,11 +374,11 @@ public class TitleManager : SingletonScript<TitleManager>
 		}
 		else if (buttonType == ButtonType.Singleplayer)
 		{
-			StartSingleplayer(GameManager.GameType.TheRide);
+			StartSingleplayer(GameType.Arcade);
 		}
 		else if (buttonType == ButtonType.PoliceOutrun)
 		{
-			StartSingleplayer(GameManager.GameType.PoliceOutrun);
+			StartSingleplayer(GameType.Fugitive);
 		}
 		else if (buttonType == ButtonType.Multiplayer)
 		{
@@ -445,7 +445,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		}
 	}
 
-	void StartSingleplayer(GameManager.GameType gametype)
+	void StartSingleplayer(GameType gametype)
 	{
 		PlayerPrefs.SetInt("GameType", (int)gametype);
 		VOManager.i.Play(VOManager.Type.MenuLetsRide);
@@ -454,7 +454,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		animatedMotorcycle.GetComponentInChildren<Animation>().Play("whellie");
 
 		var analyticsDict = new Dictionary<string, string>();
-		var analyticsString = gametype == GameManager.GameType.TheRide ? "Selected Arcade" : "Selected Fugitive";
+		var analyticsString = gametype == GameType.Arcade ? "Selected Arcade" : "Selected Fugitive";
 
 		analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
 		analyticsDict["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
@@ -471,7 +471,7 @@ public class TitleManager : SingletonScript<TitleManager>
 	{
 		ConnectingUI.i.Hide();
 
-		PlayerPrefs.SetInt("GameType", (int)GameManager.GameType.Multiplayer);
+		PlayerPrefs.SetInt("GameType", (int)GameType.ArcadeMultiplayer);
 
 		VOManager.i.Play(VOManager.Type.MenuLetsRide);
 		StartCoroutine(NewGameHelper());

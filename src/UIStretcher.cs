@@ -24,7 +24,7 @@ public class UIStretcher : MonoBehaviour
 		// With factor 0.6, aspect 1.333 gives a width scale of 0.9 instead of 0.833.
 		difference *= 0.6f; // let's not be totally dependent on the aspect ratio, this would look wierd!
 		
-		if(stretchAxis == StretchAxis.Horizontal)
+		if(stretchAxis == StretchAxis.X)
 		{
 			transform.localScale = new Vector3(transform.localScale.x*(1.0f - difference), transform.localScale.y, transform.localScale.z);
 		}

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 
-public class Utilityx : MonoBehaviour {
+public static class Utilityx {
 	
 	public static bool FirstLaunchOfTheDay()
 	{
@@ -35,7 +35,7 @@ public class Utilityx : MonoBehaviour {
 		}
 	}
 
-	public static void SetLayer(Transform trans, int layer)
+	public static void SetLayer(this Transform trans, int layer)
 	{
 		trans.gameObject.layer = layer;
 		
@@ -146,7 +146,7 @@ public class Utilityx : MonoBehaviour {
 		return convertedObjects;
 	}
 	
-	public static Transform FindTransform(Transform trans, string name)
+	public static Transform FindTransform(this Transform trans, string name)
 	{
 		if(trans.name == name)
 		{
@@ -206,15 +206,15 @@ public class Utilityx : MonoBehaviour {
 		return foundTransforms.ToArray();
 	}
 	
-	public static T ReplaceComponent<T>(GameObject g) where T: Component
+	public static T ReplaceComponent<T>(this GameObject g) where T: Component
 	{
 		T original = g.GetComponent<T>();
 		
-		Destroy(original);
+		UnityEngine.Object.Destroy(original);
 		return (T)g.AddComponent<T>();
 	}
 	
-	public static int ActiveChildCount(Transform t)
+	public static int ActiveChildCount(this Transform t)
 	{
 		int count = 0;
 		

@@ -4,7 +4,7 @@ using System.Collections;
 /// <summary>
 /// Near-miss counter with a spinning ring that slides in and out along x.
 /// </summary>
-public class CloseCalls : MonoBehaviour
+public class ScoreUI : MonoBehaviour
 {
 	public GameObject background;
 	public Transform spinningText;
@@ -13,6 +13,7 @@ public class CloseCalls : MonoBehaviour
 	public Color singleplayerColor;
 	public Color multiplayerMainColor;
 	public Color multiplayerAltColor;
+	public Texture2D[] multiplayerTextures;
 	float startScale;
 	
 	Vector3 textScale;
@@ -32,6 +33,15 @@ public class CloseCalls : MonoBehaviour
 	public void SetColor(Color col)
 	{
 		background.renderer.material.SetColor("_Color", col);
+	}
+	
+	/// <summary>
+	/// Multiplayer marks each player's label with its own picture: 0 for this player, 1 for the
+	/// opponent.
+	/// </summary>
+	public void SetMPTexture(int index)
+	{
+		background.renderer.material.mainTexture = multiplayerTextures[index];
 	}
 	
 	void Update()

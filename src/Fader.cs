@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 
-public class FadeManager : SingletonScript<FadeManager> {
+public class Fader : SingletonScript<Fader> {
 	public Texture2D whiteTexture;
 	float blackOverlay = 0.0f;
 

@@ -1,0 +1,67 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// The title screen's music button. Its picture toggles on each press (UIToggleButton) while its
+/// target (TitleManager's MuteButtonPressed) switches the music; TitleManager calls Toggle at start
+/// when the music is already muted, so the picture matches.
+/// </summary>
+public class MuteButtonUI : UIToggleButton {
+
+	private static MuteButtonUI s_Instance = null;
+
+	public static MuteButtonUI i {
+		get {
+			if (s_Instance == null) {
+				s_Instance = FindObjectOfType(typeof(MuteButtonUI)) as MuteButtonUI;
+				if (s_Instance == null)
+					Debug.Log("Error: There needs to be exactly one MuteButtonUI in the scene.");
+			}
+			return s_Instance;
+		}
+	}
+
+	Vector3 startUpScale;
+
+	void OnDisable() {
+		s_Instance = null;
+	}
+
+	void OnEnable() {
+		s_Instance = this;
+		startUpScale = transform.localScale;
+	}
+
+	/// <summary>
+	/// Shows the button and pops it in from a hundredth of its size.
+	/// </summary>
+	override public void Show() {
+		StopCoroutine("BerpIn");
+
+		base.Show();
+
+		StartCoroutine("BerpIn");
+	}
+
+	/// <summary>
+	/// Always hides at once, whatever the argument says.
+	/// </summary>
+	override public void Hide(bool immediately = true) {
+		transform.localScale = startUpScale;
+		base.Hide(true);
+	}
+
+	IEnumerator BerpIn() {
+		float timer = 0f;
+		float length = 0.5f;
+		Vector3 startScale = startUpScale * 0.01f;
+
+		while (timer < length) {
+			transform.localScale = Vector3x.Berp(startScale, startUpScale, timer / length);
+			timer += Time.deltaTime;
+			yield return null;
+		}
+
+		transform.localScale = startUpScale;
+	}
+}
