@@ -247,6 +247,7 @@ public static class GameLevel
 		Scoreboard board = B.Obj<Scoreboard>("Scoreboard", end.transform, new Vector3(-1.2f, 0.6f, 0));
 		board.distanceText = B.Text("Distance Traveled", board.transform, "", new Vector3(0, 0.3f, 0));
 		board.accidentsText = B.Text("Accidents", board.transform, "", new Vector3(0, -0.3f, 0));
+		board.bestText = B.Text("Best Score", board.transform, "", new Vector3(0, -0.9f, 0));
 
 		UIButton mainMenu = Button<UIButton>("Main Menu Button", end.transform, new Vector3(-2.6f, -2.9f, 0), ButtonSize, gmGo, "MainMenuButtonPressed", "Main Menu");
 		// The multiplayer end stage hides this plate of the button.

@@ -385,6 +385,8 @@ public class GameManager : SingletonScript<GameManager> {
     if (SingleplayerGame && MissionManager.i.ShouldShow) {
       ChallengesUI.i.Show();
     }
+    if (SingleplayerGame)
+      HighScoreUI.i.Show();
 
     yield return GameCamera.i.PanToPlayer();
 
@@ -581,6 +583,8 @@ public class GameManager : SingletonScript<GameManager> {
       scoringMotorcycle.IncreaseSpeed(0);
     }
 
+    if (score == 5)
+      SlowMo(0.25f);
     if (score == 5)
       perfectScoreCrumb.Play();
     else

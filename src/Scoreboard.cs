@@ -1,12 +1,15 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// The lifetime stats board on the end screen: distance ridden and accidents over every ride.
+/// The lifetime stats board on the end screen: distance ridden and accidents over every ride, and
+/// the best score of the game type played, from the local high score table.
 /// </summary>
 public class Scoreboard : UIScreen {
 
 	public TextMesh distanceText;
 	public TextMesh accidentsText;
+	public TextMesh bestText;
 
 	private static Scoreboard s_Instance = null;
 
@@ -35,5 +38,10 @@ public class Scoreboard : UIScreen {
 	public void SetStats(int distanceTraveled, int accidents) {
 		distanceText.text = distanceTraveled.ToString("n0") + " ft";
 		accidentsText.text = accidents.ToString("n0");
+
+		string id = (SingletonScript<GameManager>.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";
+		List<LocalScore> scores;
+		if (SingletonScript<LocalHighScoreManager>.i.LocalScoresDict.TryGetValue(id, out scores) && scores.Count > 0)
+			bestText.text = "Best: " + scores[0].score.ToString("n0");
 	}
 }
