@@ -27,14 +27,17 @@ public static class Build
 	static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 	static readonly List<GameObject> pending = new List<GameObject>();
 
-	/// <summary>A new game object, optionally under a parent at a local position. A top object
-	/// starts inactive until Activate().</summary>
+	/// <summary>A new game object, optionally under a parent at a local position. A child gets the
+	/// local rotation and scale of a level file's saved one (identity, one), whatever its parent's.
+	/// A top object starts inactive until Activate().</summary>
 	public static GameObject Obj(string name, Transform parent = null, Vector3? localPos = null)
 	{
 		GameObject go = new GameObject(name);
 		if (parent != null)
 		{
 			go.transform.parent = parent;
+			go.transform.localRotation = Quaternion.identity;
+			go.transform.localScale = Vector3.one;
 			go.layer = parent.gameObject.layer;
 		}
 		else

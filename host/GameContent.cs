@@ -187,8 +187,6 @@ public static class GameContent
 
 		// The camera views: under a holder turned to face the way the bike rides, so that their
 		// local -z is behind the rider (Motorcycle adds the bird's-eye view beside them).
-		// (A child made under a turned parent keeps its world rotation, so the holder is turned
-		// once its children are in place.)
 		GameObject views = B.Obj("Views", go.transform);
 		m.firstPersonViewTransform = B.Obj("First Person View", views.transform, new Vector3(0, 1.55f, 0.3f)).transform;
 		GameObject third = B.Obj("Third Person View", views.transform, new Vector3(0, 2.1f, -5.2f));
@@ -359,8 +357,7 @@ public static class GameContent
 			seg.overpassLane = lane;
 		}
 
-		// Turned as Highway turns the first piece; last, as a child made under a turned parent
-		// would keep its world rotation.
+		// Turned as Highway turns the first piece.
 		go.transform.localRotation = Quaternion.Euler(0, -180, 0);
 	}
 

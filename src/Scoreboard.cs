@@ -36,7 +36,7 @@ public class Scoreboard : UIScreen {
 	/// Written when a ride's totals are saved, before the end screen shows the board.
 	/// </summary>
 	public void SetStats(int distanceTraveled, int accidents) {
-		distanceText.text = distanceTraveled.ToString("n0") + " ft";
+		distanceText.text = distanceTraveled.ToString("n0") + " mi";
 		accidentsText.text = accidents.ToString("n0");
 
 		string id = (SingletonScript<GameManager>.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";

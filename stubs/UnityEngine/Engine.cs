@@ -90,16 +90,18 @@ namespace UnityEngine
 			for (int i = 0; i < frames && !QuitRequested; i++) Step();
 		}
 
-		// "name: text" of each text mesh whose object is active and whose renderer (if any) is enabled,
-		// in creation order.
+		// "name: text" of each non-empty text mesh whose object is active, whose renderer (if any) is enabled
+		// and whose layer some enabled camera draws, in creation order.
 		public static List<string> VisibleText()
 		{
 			List<string> lines = new List<string>();
 			Object[] found = Object.FindObjectsOfType(typeof(TextMesh));
 			Array.Sort(found, (a, b) => a.m_id.CompareTo(b.m_id));
+			int drawn = 0;
+			foreach (Camera c in Camera.allCameras) drawn |= c.cullingMask;
 			foreach (TextMesh tm in found)
 			{
-				if (!tm.gameObject.IsLive) continue;
+				if (!tm.gameObject.IsLive || string.IsNullOrEmpty(tm.text) || (drawn & (1 << tm.gameObject.layer)) == 0) continue;
 				Renderer r = tm.renderer;
 				if ((object)r != null && !r.enabled) continue;
 				lines.Add(tm.gameObject.name + ": " + tm.text);

@@ -501,20 +501,25 @@ namespace UnityEngine
 			float side = (a.min[axis] + a.max[axis]) >= (b.min[axis] + b.max[axis]) ? 1f : -1f;
 			bool ma = da && !a.rb.Frozen(axis), mb = db && !b.rb.Frozen(axis);
 			// Two moving bodies share the push, the lighter one moving more.
-			float shareA = 1f;
-			if (ma && mb) shareA = b.rb.mass / Math.Max(a.rb.mass + b.rb.mass, 1E-07f);
-			if (ma) Push(a.rb, axis, side, pen[axis] * shareA);
-			if (mb) Push(b.rb, axis, -side, pen[axis] * (ma ? 1f - shareA : 1f));
+			float shareA = ma ? (mb ? b.rb.mass / Math.Max(a.rb.mass + b.rb.mass, 1E-07f) : 1f) : 0f;
+			// Closing on that axis, the hit is inelastic: both leave at the shared (momentum-weighted)
+			// velocity; a body that cannot move there (a static collider: 0) keeps its own.
+			float va = a.rb != null ? a.rb.velocity[axis] : 0f, vb = b.rb != null ? b.rb.velocity[axis] : 0f;
+			float shared = (va - vb) * side < 0f ? va * (1f - shareA) + vb * shareA : float.NaN;
+			if (ma) Push(a.rb, axis, side, pen[axis] * shareA, shared);
+			if (mb) Push(b.rb, axis, -side, pen[axis] * (1f - shareA), shared);
 		}
 
-		static void Push(Rigidbody rb, int axis, float side, float amount)
+		static void Push(Rigidbody rb, int axis, float side, float amount, float velocity)
 		{
 			Vector3 n = Vector3.zero;
 			n[axis] = side;
 			Transform t = rb.transform;
 			t.position = t.position + n * amount;
+			if (float.IsNaN(velocity)) return;
 			Vector3 v = rb.velocity;
-			if (v[axis] * side < 0f) { v[axis] = 0f; rb.velocity = v; }
+			v[axis] = velocity;
+			rb.velocity = v;
 		}
 	}
 }
