@@ -62,6 +62,36 @@ public class BerpIn : MonoBehaviour
 		return b;
     }
 
+    /// <summary>
+    /// Like BerpInTransform, but safe to call again mid-animation and on an object that is already
+    /// drawn: the running pop-in is ended first, so the new one grows to the full scale rather than
+    /// to the half-grown one, and the object is shrunk at once rather than drawn at full size until
+    /// Start runs on the next frame.
+    /// </summary>
+    public static BerpIn RestartBerpIn(Transform trans, float l, float s)
+    {
+        StopBerpIn(trans);
+
+        BerpIn b = BerpInTransform(trans, l, s);
+        // The scale Start begins from; z keeps its full size, as scaleZ is off by default.
+        if (b != null)
+            trans.localScale = new Vector3(b.startScaleVec.x * s, b.startScaleVec.y * s, b.startScaleVec.z);
+        return b;
+    }
+
+    /// <summary>
+    /// Ends a pop-in running on trans at once and leaves it at full scale.
+    /// </summary>
+    public static void StopBerpIn(Transform trans)
+    {
+        BerpIn b = trans.GetComponent<BerpIn>();
+
+        // DestroyImmediate calls OnDisable now, which puts back the full scale; Destroy would wait
+        // for the end of the frame.
+        if (b != null)
+            DestroyImmediate(b);
+    }
+
     public static void BerpInChildren(Transform trans, float length, float startScale, float offset)
     {
         int i = 0;

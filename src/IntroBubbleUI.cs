@@ -6,11 +6,7 @@ using System.Collections;
 /// </summary>
 public class IntroBubbleUI : SingletonScript<IntroBubbleUI> {
 
-	Vector3 startUpScale;
-
 	void Awake() {
-		startUpScale = transform.localScale;
-
 		foreach (Renderer r in GetComponentsInChildren<Renderer>())
 			r.enabled = false;
 	}
@@ -19,21 +15,6 @@ public class IntroBubbleUI : SingletonScript<IntroBubbleUI> {
 		foreach (Renderer r in GetComponentsInChildren<Renderer>())
 			r.enabled = true;
 
-		StopCoroutine("BerpIn");
-		StartCoroutine("BerpIn");
-	}
-
-	IEnumerator BerpIn() {
-		float timer = 0f;
-		float length = 0.5f;
-		Vector3 startScale = startUpScale * 0.01f;
-
-		while (timer < length) {
-			transform.localScale = Vector3x.Berp(startScale, startUpScale, timer / length);
-			timer += Time.deltaTime;
-			yield return null;
-		}
-
-		transform.localScale = startUpScale;
+		BerpIn.RestartBerpIn(transform, 0.5f, 0.01f);
 	}
 }

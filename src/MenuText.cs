@@ -21,15 +21,16 @@ public class MenuText : MonoBehaviour {
 	public void Show() {
 		SetVisible(true);
 
-		StopCoroutine("BerpIn");
-		StartCoroutine("BerpIn");
+		// The pop-in grows to the scale it finds, so a press's shrink is undone first.
+		transform.localScale = startUpScale;
+		BerpIn.RestartBerpIn(transform, 0.5f, 0.01f);
 	}
 
 	/// <summary>
 	/// Also turns the collider off, so a hidden button cannot be tapped.
 	/// </summary>
 	public void Hide() {
-		StopCoroutine("BerpIn");
+		BerpIn.StopBerpIn(transform);
 		pressed = false;
 		transform.localScale = startUpScale;
 
@@ -41,7 +42,7 @@ public class MenuText : MonoBehaviour {
 			return;
 
 		// The held button shrinks a little while the finger is on it.
-		StopCoroutine("BerpIn");
+		BerpIn.StopBerpIn(transform);
 		transform.localScale = startUpScale * 0.9f;
 		pressed = true;
 	}
@@ -56,19 +57,5 @@ public class MenuText : MonoBehaviour {
 			r.enabled = visible;
 		foreach (Collider c in GetComponentsInChildren<Collider>())
 			c.enabled = visible;
-	}
-
-	IEnumerator BerpIn() {
-		float timer = 0f;
-		float length = 0.5f;
-		Vector3 startScale = startUpScale * 0.01f;
-
-		while (timer < length) {
-			transform.localScale = Vector3x.Berp(startScale, startUpScale, timer / length);
-			timer += Time.deltaTime;
-			yield return null;
-		}
-
-		transform.localScale = startUpScale;
 	}
 }

@@ -20,33 +20,28 @@ public class ScreenshotButton : UIButton {
 		}
 	}
 
-	Vector3 startUpScale;
-
 	void OnDisable() {
 		s_Instance = null;
 	}
 
 	void OnEnable() {
 		s_Instance = this;
-		startUpScale = transform.localScale;
 	}
 
 	/// <summary>
 	/// Shows the button and pops it in from a hundredth of its size.
 	/// </summary>
 	override public void Show() {
-		StopCoroutine("BerpIn");
-
 		base.Show();
 
-		StartCoroutine("BerpIn");
+		BerpIn.RestartBerpIn(transform, 0.5f, 0.01f);
 	}
 
 	/// <summary>
-	/// Always hides at once, whatever the argument says.
+	/// Always hides at once, whatever the argument says, and at full scale even mid pop-in.
 	/// </summary>
 	override public void Hide(bool immediately = true) {
-		transform.localScale = startUpScale;
+		BerpIn.StopBerpIn(transform);
 		base.Hide(true);
 	}
 
@@ -57,19 +52,5 @@ public class ScreenshotButton : UIButton {
 	/// </summary>
 	public void UpdateNote() {
 		noteText.text = "Total Medical Costs: $" + PlayerPrefs.GetInt("totalmedicalcosts").ToString("n0");
-	}
-
-	IEnumerator BerpIn() {
-		float timer = 0f;
-		float length = 0.5f;
-		Vector3 startScale = startUpScale * 0.01f;
-
-		while (timer < length) {
-			transform.localScale = Vector3x.Berp(startScale, startUpScale, timer / length);
-			timer += Time.deltaTime;
-			yield return null;
-		}
-
-		transform.localScale = startUpScale;
 	}
 }
