@@ -142,9 +142,6 @@ public static class GameLevel
 		OpponentDistanceUI distance = B.Obj<OpponentDistanceUI>("Opponent Distance UI", ui, UI(0, -2.6f));
 		distance.textMesh = B.Text("Opponent Distance", distance.transform, "");
 
-		Hidden(B.Text("MP Opponent Left", ui, "Your opponent left the match", UI(0, 0.6f)));
-		Hidden(B.Text("MP Waiting", ui, "Waiting for opponent...", UI(0, 0.0f)));
-
 		// Over the first multiplayer ride until tapped away; the match waits while it is up.
 		MultiplayerTutorial mpTutorial = B.Obj<MultiplayerTutorial>("Multiplayer Tutorial", ui, UI(0, 0.2f, -0.2f));
 		B.Rend(B.Obj("Background", mpTutorial.transform, new Vector3(0, 0, 0.1f)));
@@ -237,6 +234,9 @@ public static class GameLevel
 		GameObject background = B.Obj("Background", end.transform, new Vector3(0, 0, 0.5f));
 		B.Rend(background);
 		end.background = background;
+		// The multiplayer notices belong to the end screen, so hiding it for a new ride hides them.
+		Hidden(B.Text("MP Opponent Left", end.transform, "Your opponent left the match", new Vector3(0, 0.6f, -0.2f)));
+		Hidden(B.Text("MP Waiting", end.transform, "Waiting for opponent...", new Vector3(0, 0, -0.2f)));
 		GameObject character = B.Obj("Rider Picture", end.transform, new Vector3(-3.8f, 1.2f, 0.3f));
 		B.Rend(character);
 		end.backgroundCharacter = character;

@@ -87,14 +87,6 @@ public static class Globals
 		ads.giveRewardCrumb = B.Crumb("Give Reward");
 		list.Add(ads.gameObject);
 
-		PackManager packs = Manager<PackManager>("PackManager").GetComponent<PackManager>();
-		packs.packs = new Pack[] {
-			NewPack("1K_GAS_CAPS"), NewPack("10K_GAS_CAPS"), NewPack("100K_GAS_CAPS"),
-			NewPack("10_BOOSTS"), NewPack("100_BOOSTS"), NewPack("1000_BOOSTS"),
-		};
-		packs.purchaseCrumb = B.Crumb("Purchase");
-		list.Add(packs.gameObject);
-
 		PushRewardManager push = Manager<PushRewardManager>("PushRewardManager").GetComponent<PushRewardManager>();
 		PushRewardManager.Notification note = new PushRewardManager.Notification();
 		note.identifier = "ONE_DAY_RETURN";
@@ -127,14 +119,6 @@ public static class Globals
 		GameObject go = B.Prefab(B.Obj(name));
 		go.AddComponent<T>();
 		return go;
-	}
-
-	static Pack NewPack(string id)
-	{
-		Pack pack = new Pack();
-		pack.productIdentifier = id;
-		pack.purchaseMessage = "";
-		return pack;
 	}
 
 	// ---- dialogs: a Dialog on the interface layer in front of the input blocker, a title, a

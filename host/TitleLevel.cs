@@ -183,6 +183,15 @@ public static class TitleLevel
 		return button;
 	}
 
+	static Pack NewPack(string id, GameObject callback, string message)
+	{
+		Pack pack = new Pack();
+		pack.productIdentifier = id;
+		pack.purchaseCallbackObject = callback;
+		pack.purchaseMessage = message;
+		return pack;
+	}
+
 	static void BuildStore(GameObject titleObject)
 	{
 		GameObject go = B.Obj("Store");
@@ -190,6 +199,15 @@ public static class TitleLevel
 		go.AddComponent<UIScreen>();
 		Store store = go.AddComponent<Store>();
 		Transform t = go.transform;
+
+		// The packs sold through billing live with the store, which takes the gas caps bought.
+		PackManager packs = B.Obj<PackManager>("PackManager");
+		packs.packs = new Pack[] {
+			NewPack("1K_GAS_CAPS", go, "BoughtGasCaps1k"), NewPack("10K_GAS_CAPS", go, "BoughtGasCaps10k"),
+			NewPack("100K_GAS_CAPS", go, "BoughtGasCaps100k"),
+			NewPack("10_BOOSTS", null, ""), NewPack("100_BOOSTS", null, ""), NewPack("1000_BOOSTS", null, ""),
+		};
+		packs.purchaseCrumb = B.Crumb("Purchase");
 
 		store.groupText = B.Text("Category Name", t, "", new Vector3(0, 3.3f, 0));
 		LabelledButton<UIButton>("Previous Category Button", t, new Vector3(-2.5f, 3.3f, 0), go, "PreviousTypePressed", "<");

@@ -107,6 +107,7 @@ public class SelectHighwayScreen : UIScreen {
 
     void CloseDialogEvent(Dialog dialog) {
         HighwayManager.i.Revert();
+        textMesh.text = HighwayManager.i.CurrentHighwayPrefab.displayName;
         UpdateCheckmark(HighwayManager.i.CurrentHighway - 1000);
         dialog.Close ();
     }

@@ -2,12 +2,19 @@
 // Two copies of the game on this machine make a room of two through a loopback TCP port
 // (127.0.0.1 only; the GAME_ROOM_PORT setting, default 47800). The first copy to open the player
 // selector listens on the port and waits; the second finds the port taken and connects to it.
-// Once paired, each copy gets the room events in this order: onRoomCreatedEvent, onJoinedRoomEvent,
+// Once paired, each copy gets the room events of a player who made the room from the selector (as
+// with an auto-matched opponent; joining by invitation is not offered): onRoomCreatedEvent,
 // onConnectedToRoomEvent, onRoomConnectedEvent, onWaitingRoomCompletedEvent(true). The waiting
 // copy is "participant-1", the joining copy "participant-2". Each message sent goes out as a frame
-// (4-byte big-endian length, then the bytes) and is raised on the other copy by
+// (4-byte big-endian length, a kind byte, then the bytes) and is raised on the other copy by
 // onRealTimeMessageReceivedEvent. Leaving closes the pair (the game sends its own disconnect message
-// first, which is how the other copy learns of it); the peer's leaving is logged. Every event is raised on the game's thread by PluginPump.
+// first, which is how the other copy learns of it); the peer's leaving is logged. Every event is
+// raised on the game's thread by PluginPump.
+// Frames run much faster than real time, so the room keeps the two copies' game clocks together:
+// while waiting for a second player each frame waits up to 1/60 s of real time for it (the wait
+// runs at real speed), and once paired each copy tells the other its game time since pairing
+// every frame and waits (real time) while it is more than Lead seconds ahead of the other. A peer
+// that has sent nothing for IdleMs of real time (stopped taking frames) is not waited for.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -40,8 +47,6 @@ public static class GPGMultiplayerManager
 	{
 		if (onRoomCreatedEvent != null)
 			onRoomCreatedEvent(room, GPGRoomUpdateStatus.Ok);
-		if (onJoinedRoomEvent != null)
-			onJoinedRoomEvent(room, GPGRoomUpdateStatus.Ok);
 		if (onConnectedToRoomEvent != null)
 			onConnectedToRoomEvent();
 		if (onRoomConnectedEvent != null)
@@ -66,6 +71,23 @@ public static class GPGMultiplayerManager
 public static class GPGMultiplayer
 {
 	static RoomLink link;
+	static float pairedAt = -1.0f; // game time at pairing, -1 while looking
+
+	// Called by PluginPump at the start of every frame.
+	internal static void Pace()
+	{
+		RoomLink l = link;
+		if (l == null)
+			return;
+		if (pairedAt < 0.0f)
+		{
+			l.WaitForPair(17);
+			return;
+		}
+		double clock = Time.realtimeSinceStartup - pairedAt;
+		l.SendClock(clock);
+		l.WaitForPeer(clock);
+	}
 
 	static int Port()
 	{
@@ -87,6 +109,7 @@ public static class GPGMultiplayer
 			delegate { PluginPump.Post(delegate { Ended(l); }); },
 			delegate(string line) { PluginPump.Post(delegate { if (l == link) Debug.Log("[room] " + line); }); });
 		link = l;
+		pairedAt = -1.0f;
 		PluginPump.Ensure();
 		Debug.Log("[room] looking for a second player on 127.0.0.1:" + l.Port);
 		l.Open();
@@ -97,6 +120,7 @@ public static class GPGMultiplayer
 		if (l != link)
 			return;
 		Debug.Log("[room] paired as " + l.SelfId + " with " + l.PeerId);
+		pairedAt = Time.realtimeSinceStartup;
 		GPGMultiplayerManager.RaiseRoomReady(new GPGRoom { participantIds = new string[] { RoomLink.FirstId, RoomLink.SecondId } });
 	}
 
@@ -154,6 +178,9 @@ internal class RoomLink
 	public const string FirstId = "participant-1";
 	public const string SecondId = "participant-2";
 	const int MaxFrame = 1 << 20;
+	const byte MessageKind = 0, ClockKind = 1;
+	const double Lead = 0.1;
+	const long IdleMs = 2000;
 
 	public readonly int Port;
 	public string SelfId { get; private set; }
@@ -168,6 +195,11 @@ internal class RoomLink
 	volatile bool closed;
 	TcpListener listener;
 	Socket socket;
+	// The peer's last game time since pairing and when it came (real time); waits and changes of
+	// the pair's state are signalled on clockGate.
+	readonly object clockGate = new object();
+	double peerClock;
+	readonly System.Diagnostics.Stopwatch sincePeerClock = new System.Diagnostics.Stopwatch();
 
 	public RoomLink(int port, Action paired, Action<byte[]> received, Action ended, Action<string> log)
 	{
@@ -207,6 +239,7 @@ internal class RoomLink
 			socket = s;
 			WasPaired = true;
 		}
+		Signal(true);
 		paired();
 		Read(s);
 	}
@@ -271,7 +304,7 @@ internal class RoomLink
 
 	void Read(Socket s)
 	{
-		byte[] header = new byte[4];
+		byte[] header = new byte[5];
 		try
 		{
 			while (ReadFull(s, header))
@@ -282,7 +315,17 @@ internal class RoomLink
 				byte[] message = new byte[length];
 				if (!ReadFull(s, message))
 					break;
-				received(message);
+				if (header[4] == MessageKind)
+				{
+					received(message);
+					continue;
+				}
+				lock (clockGate)
+				{
+					peerClock = BitConverter.ToDouble(message, 0);
+					sincePeerClock.Restart();
+					Monitor.PulseAll(clockGate);
+				}
 			}
 		}
 		catch (Exception)
@@ -294,6 +337,7 @@ internal class RoomLink
 			wasClosed = closed;
 			closed = true;
 		}
+		Signal(false);
 		s.Close();
 		if (!wasClosed)
 			ended();
@@ -314,12 +358,54 @@ internal class RoomLink
 
 	public bool Send(byte[] message)
 	{
-		byte[] frame = new byte[4 + message.Length];
+		return Send(message, MessageKind);
+	}
+
+	public void SendClock(double clock)
+	{
+		Send(BitConverter.GetBytes(clock), ClockKind);
+	}
+
+	// Waits up to ms of real time for the pair to form.
+	public void WaitForPair(int ms)
+	{
+		lock (clockGate)
+		{
+			if (!closed && socket == null)
+				Monitor.Wait(clockGate, ms);
+		}
+	}
+
+	// Waits while this side's game clock is ahead of the peer's by more than Lead, unless the peer
+	// has stopped sending its clock.
+	public void WaitForPeer(double clock)
+	{
+		lock (clockGate)
+		{
+			while (!closed && clock > peerClock + Lead && sincePeerClock.ElapsedMilliseconds < IdleMs)
+				Monitor.Wait(clockGate, (int)(IdleMs - sincePeerClock.ElapsedMilliseconds) + 1);
+		}
+	}
+
+	void Signal(bool restartClock)
+	{
+		lock (clockGate)
+		{
+			if (restartClock)
+				sincePeerClock.Restart();
+			Monitor.PulseAll(clockGate);
+		}
+	}
+
+	bool Send(byte[] message, byte kind)
+	{
+		byte[] frame = new byte[5 + message.Length];
 		frame[0] = (byte)(message.Length >> 24);
 		frame[1] = (byte)(message.Length >> 16);
 		frame[2] = (byte)(message.Length >> 8);
 		frame[3] = (byte)message.Length;
-		Buffer.BlockCopy(message, 0, frame, 4, message.Length);
+		frame[4] = kind;
+		Buffer.BlockCopy(message, 0, frame, 5, message.Length);
 		lock (sendLock)
 		{
 			if (closed || socket == null)
@@ -358,6 +444,7 @@ internal class RoomLink
 				}
 			}
 		}
+		Signal(false);
 		TcpListener l = listener;
 		if (l != null)
 			l.Stop();

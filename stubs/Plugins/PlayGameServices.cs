@@ -1,6 +1,8 @@
 // Stand-in for the Google Play game services plug-in (sign-in, leaderboards, achievements).
 // Sign-in always succeeds as a local player named by the GAME_PLAYER_NAME setting (default
-// "Player"). Scores and achievements are kept in memory for the run and written to the log;
+// "Player"); as the service does on the device for a player who signed in before, that player is
+// already signed in when the game starts (the game's multiplayer button opens the room only when
+// signed in). Scores and achievements are kept in memory for the run and written to the log;
 // showing a leaderboard writes its scores to the log.
 using System;
 using System.Collections.Generic;
@@ -46,7 +48,7 @@ public static class GPGManager
 
 public static class PlayGameServices
 {
-	static GPGPlayerInfo localPlayer;
+	static GPGPlayerInfo localPlayer = Player();
 	// leaderboard id -> the local player's best score on it, in the order first submitted
 	static readonly Dictionary<string, GPGScore> bestScores = new Dictionary<string, GPGScore>();
 	static readonly List<string> leaderboardOrder = new List<string>();

@@ -57,6 +57,7 @@ public class PluginPump : MonoBehaviour
 
 	void Update()
 	{
+		GPGMultiplayer.Pace();
 		float now = Time.realtimeSinceStartup;
 		List<Action> ready = new List<Action>();
 		lock (gate)
