@@ -264,8 +264,8 @@ public static class GameLevel
 		end.screenshotRenderer = shot.renderer;
 		shot.noteText = B.Text("Medical Costs Note", shot.transform, "", new Vector3(0, -1.45f, -0.05f));
 		Button<UIButton>("Save Photo Button", photo.transform, new Vector3(-0.9f, -2.05f, 0), new Vector3(1.6f, 0.5f, 0.1f), screenshotManager, "SavePhotoButtonPressed", "Save Photo");
-		SocialManager social = (SocialManager)UnityEngine.Object.FindObjectOfType(typeof(SocialManager));
-		Button<UIButton>("Tweet Photo Button", photo.transform, new Vector3(0.9f, -2.05f, 0), new Vector3(1.6f, 0.5f, 0.1f), social != null ? social.gameObject : end.gameObject, "TwitterButtonPressed", "Tweet Photo");
+		SocialManager social = B.Obj<SocialManager>("SocialManager");
+		Button<UIButton>("Tweet Photo Button", photo.transform, new Vector3(0.9f, -2.05f, 0), new Vector3(1.6f, 0.5f, 0.1f), social.gameObject, "TwitterButtonPressed", "Tweet Photo");
 	}
 
 	/// <summary>The mission's progress after a ride: the level, the mission's lines, three sublevel

@@ -36,7 +36,6 @@ public static class Globals
 		list.Add(Manager<TapJoyManagerx>("TapJoyManagerx"));
 		list.Add(Manager<Controller>("Controller"));
 		list.Add(Manager<TimestampManager>("TimestampManager"));
-		list.Add(Manager<SocialManager>("SocialManager"));
 
 		Fader fader = Manager<Fader>("Fader").GetComponent<Fader>();
 		fader.whiteTexture = B.Tex("White");

@@ -18,6 +18,8 @@ public static class TitleLevel
 
 	public static void Build()
 	{
+		B.Obj<SocialManager>("SocialManager");
+
 		// ---- cameras and the poses the title camera moves between ----
 		GameObject rig = B.Obj("Camera Rig");
 		Camera main = B.Cam("Main Camera", rig.transform, Vector3.zero, "MainCamera", ~(1 << B.UILayer), 0);

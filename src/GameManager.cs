@@ -70,6 +70,7 @@ public class GameManager : SingletonScript<GameManager> {
   public FloatingText endGameFloatingTextPrefab;
 
   int medicalBill;
+  bool medicalScoresTaken;
   int totalMedicalCosts;
 
   public int CloseCallsScore { get { return player.Score; } }
@@ -514,7 +515,9 @@ public class GameManager : SingletonScript<GameManager> {
       yield return null;
     }
 
-    GetMedicalScores();
+    // A tap while the bill is listed comes after the scores were taken for this crash.
+    if (!medicalScoresTaken)
+      GetMedicalScores();
     // Progress is the lifetime total as a percentage of 10,000,000; a total of 2,500,000 reports
     // 25.
     AchievementManager.ReportAchievement("INSURANCE_NIGHTMARE", (totalMedicalCosts / 10.0e6f) * 100);
@@ -698,6 +701,7 @@ public class GameManager : SingletonScript<GameManager> {
 
     // Cleared here so IncreaseBill calls during this crash build the bill from zero.
     medicalBill = 0;
+    medicalScoresTaken = false;
 
     if (speedometerUI)
       speedometerUI.Hide(true);
@@ -750,6 +754,7 @@ public class GameManager : SingletonScript<GameManager> {
     List<RagdollJoint> brokenBoneJoints = motorcycleCrashed.RiderRagdoll.BrokenBoneJoints();
 
     GetMedicalScores();
+    medicalScoresTaken = true;
 
     // Wait for screenshot to be taken
     while (!ScreenshotManager.i.ScreenshotTaken) {

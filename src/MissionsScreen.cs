@@ -114,6 +114,7 @@ public class MissionsScreen : UIScreen {
 
   IEnumerator ShowCompletedHelper(bool top) {
     continuePressed = false;
+    UpdateUI();
     ShowCenter();
     entryTemplateTransform.Find("Line 2").GetComponent<Renderer>().enabled = false;
 
