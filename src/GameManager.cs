@@ -852,8 +852,6 @@ public class GameManager : SingletonScript<GameManager> {
         LeaderboardManager.i.ReportScore(player.Score, CharacterManager.i.ProfileBitMask(), "CLOSE_CALLS_FUGITIVE");
       }
 
-      LeaderboardManager.i.ReportScore(totalMedicalCosts, "TOTAL_MEDICAL_COSTS");
-
       if (gameType == GameType.Arcade) {
         LocalHighScoreManager.i.ReportScore(LocalHighScoreManager.i.defaultName, player.Score, CharacterManager.i.SelectedCharacterID.ToString(), "CLOSE_CALLS");
       }
@@ -876,6 +874,8 @@ public class GameManager : SingletonScript<GameManager> {
 
         ScreenshotButton.i.UpdateNote();
       }
+
+      LeaderboardManager.i.ReportScore(totalMedicalCosts, "TOTAL_MEDICAL_COSTS");
 
       CharacterManager.i.GiveGasCaps(earnedGasCaps);
 

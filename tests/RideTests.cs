@@ -379,6 +379,8 @@ public class RideTests
 			Ride.PassCar(2.5f);
 			Ride.CrashAndSkipToEnd();
 			Assert.Contains("[play services] score 1 submitted to LEADERBOARD_CLOSE_CALLS for", log.Text);
+			string total = Regex.Match(Session.Screen(), @"Total Medical Costs: \$([0-9,]+)").Groups[1].Value.Replace(",", "");
+			Assert.Contains("[play services] score " + total + " submitted to LEADERBOARD_TOTAL_MEDICAL_COSTS", log.Text);
 			Assert.Matches(@"\[play services\] achievement (unlocked: )?ACHIEVEMENT_INSURANCE_NIGHTMARE", log.Text);
 			Assert.Equal(1, PlayerPrefs.GetInt("INSURANCE_NIGHTMARE"));
 		}
