@@ -76,10 +76,17 @@ public class MissionManager : SingletonScript<MissionManager> {
 			currentMission.progress = PlayerPrefs.GetInt("MissionProgress", 0);
 	}
 
-	public override void OnLevelWasLoaded() {
-		base.OnLevelWasLoaded();
+	void OnEnable() {
+		GameManager.newGameEvent += NewGame;
+	}
 
-		// Every ride loads a level, so a one-ride count starts again here.
+	void OnDisable() {
+		GameManager.newGameEvent -= NewGame;
+	}
+
+	// Every ride starts with GameManager.NewGame, from the title or from Ride Again, so a one-ride
+	// count starts again here.
+	void NewGame(bool firstRun) {
 		if (currentMission.scope == MissionScope.Game && !currentMission.completed)
 			currentMission.progress = 0;
 	}

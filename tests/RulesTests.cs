@@ -80,16 +80,17 @@ public class RulesTests
 	[Fact]
 	public void MissionsCountPerRideOrInTotalAndMoveOnWhenDone()
 	{
-		Ride.Begin("Game", "GameType", 0, "FirstRunOfSession", 1);
-		Session.Run("wait 0.1");
+		Ride.Start(0);
 		MissionManager missions = MissionManager.i;
 
-		// "Get 5 close calls in one ride": other events do not count, and a new ride starts again.
+		// "Get 5 close calls in one ride": other events do not count, and Ride Again starts again.
 		missions.LogEvent("CLOSE_CALLS", 1, true);
 		missions.LogEvent("CLOSE_CALLS", 1, true);
 		missions.LogEvent("TAUNT", 1, true);
 		Assert.Equal(2, missions.CurrentMission.progress);
-		Reload("Game");
+		Ride.CrashAndSkipToEnd();
+		Session.Run("tap Ride Again Button");
+		Assert.True(Ride.Until(() => GameManager.i.GameActive, 10), "Ride Again did not start a ride");
 		Assert.Equal(0, missions.CurrentMission.progress);
 		for (int i = 0; i < 5; i++)
 			missions.LogEvent("CLOSE_CALLS", 1, true);
