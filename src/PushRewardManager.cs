@@ -67,6 +67,7 @@ public class PushRewardManager : SingletonScript<PushRewardManager>
 
     public void CancelLocalNotifications()
     {
+        EtceteraAndroid.cancelAllNotifications();
     }
 
     public void ScheduleLocalNotifications(string identifier)
@@ -91,8 +92,11 @@ public class PushRewardManager : SingletonScript<PushRewardManager>
         if (!paused)
             CheckForLocalNotifications();
         else
+        {
+            CancelLocalNotifications();
             foreach (Notification note in notifications)
                 ScheduleLocalNotifications(note.identifier);
+        }
     }
 
     void OneDayReturnReward()

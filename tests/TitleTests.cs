@@ -151,7 +151,7 @@ public class TitleTests
 	public void ADayInTheBackgroundBringsTheReturnReward()
 	{
 		Title.ToMenu();
-		Session.Run("background 86400", "wait 1");
+		Session.Run("background 600", "background 86400", "wait 1");
 		string screen = Session.Screen();
 		Assert.Contains("Title: Lil' Spending Money", screen);
 		Assert.Contains("Here's 200 Gas Caps", screen.Replace("\n", " "));

@@ -1,7 +1,8 @@
 // Stand-in for the Android utilities plug-in (native alerts and local notifications).
 // An alert is written to the log and answered on the next frame with its first (positive)
 // button. A scheduled notification is logged and kept for the run, due that many seconds from
-// now on the device's clock (Time.realtimeSinceStartup, which runs on while the app is in the background); checking for notifications raises the received event for each one whose time has passed.
+// now on the device's clock (Time.realtimeSinceStartup, which runs on while the app is in the background); checking for notifications raises the received event for each one whose time has passed;
+// cancelling drops every one still pending.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -61,6 +62,12 @@ public static class EtceteraAndroid
 		scheduled.Add(n);
 		Debug.Log("[notification] scheduled #" + n.id + " \"" + title + "\" (" + tickerText + ") in " + secondsFromNow + " s");
 		return n.id;
+	}
+
+	public static void cancelAllNotifications()
+	{
+		scheduled.Clear();
+		Debug.Log("[notification] all cancelled");
 	}
 
 	public static void checkForNotifications()
