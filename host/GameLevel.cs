@@ -14,8 +14,8 @@ using B = Build;
 /// Interface objects sit under "UI Camera" (orthographic, 1 unit = 100 pixels, x -5.12..5.12,
 /// y -3.84..3.84 on screen) on the interface layer; buttons carry colliders there, so the game's own
 /// raycasts (UIButton) and the host's tap reach them. During a ride a press below 80 % of the screen
-/// height taunts (left half) or boosts (right half), so the ride's buttons sit above it; the camera
-/// button sits in the bottom-right corner that the medical bill's skip leaves alone.
+/// height taunts (left half) or boosts (right half), so the ride's buttons sit above it; the crash's
+/// photo button sits in the bottom-right corner that the medical bill's skip leaves alone.
 /// </summary>
 public static class GameLevel
 {
@@ -160,9 +160,13 @@ public static class GameLevel
 		Button<UIButton>("Resume Button", pause.transform, new Vector3(0, 0.8f, 0), ButtonSize, gmGo, "ResumeButtonPressed", "Resume");
 		Button<UIButton>("Tutorial Button", pause.transform, new Vector3(0, -0.2f, 0), ButtonSize, gmGo, "TutorialButtonPressed", "Tutorial");
 		Button<UIButton>("Menu Button", pause.transform, new Vector3(0, -1.2f, 0), ButtonSize, gmGo, "MenuButtonPressed", "Main Menu");
-		// Also shown alone while the rider lies on the road; the skip of the medical bill ignores
-		// presses in this corner.
-		Button<UIButton>("Camera Button", pause.transform, new Vector3(4.3f, -3.2f, 0), new Vector3(1.2f, 0.8f, 0.1f), gmGo, "CameraButtonPressed", "Camera");
+		Button<UIButton>("View Button", pause.transform, new Vector3(4.3f, -3.2f, 0), new Vector3(1.2f, 0.8f, 0.1f), gmGo, "CameraButtonPressed", "View");
+
+		// The photo button, shown while a single-player rider lies on the road; the skip of the
+		// medical bill ignores presses in this corner.
+		UIButton photoButton = Button<UIButton>("Camera Button", ui, UI(4.3f, -3.2f), new Vector3(1.2f, 0.8f, 0.1f), null, "TakeScreenshot", "Camera");
+		photoButton.target = photoButton.gameObject;
+		photoButton.gameObject.AddComponent<TakeScreenshotButton>();
 
 		// ---- end of a ride ----
 		EndScreen(ui, gmGo, shots.gameObject);

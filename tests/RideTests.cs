@@ -270,10 +270,10 @@ public class RideTests
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(GameManager.i.GameActive && Ride.Bike.transform.position.z - z > 10, "the ride did not go on");
 
-		// The camera button steps third person, bird's-eye, first person, and the choice is kept.
-		Session.Run("hold Escape 0.1", "wait 0.1", "tap Camera Button");
+		// The view button steps third person, bird's-eye, first person, and the choice is kept.
+		Session.Run("hold Escape 0.1", "wait 0.1", "tap View Button");
 		Assert.Equal((int)CameraType.Birdseye, PlayerPrefs.GetInt("ThirdPersonCamera"));
-		Session.Run("tap Camera Button");
+		Session.Run("tap View Button");
 		Assert.Equal((int)CameraType.First, PlayerPrefs.GetInt("ThirdPersonCamera"));
 
 		// The tutorial button rides again from the start, with the tutorial cards and that camera.
@@ -356,7 +356,15 @@ public class RideTests
 			Session.Run("wait 0.5");
 			Assert.True(ScreenshotManager.i.ScreenshotTaken, "no screenshot");
 
-			Ride.CrashAndSkipToEnd();
+			// The photo button of a crash takes a photo and goes, and its press does not skip the bill.
+			Ride.CrashIntoTraffic();
+			Session.Run("wait 0.5", "tap Camera Button", "wait 0.5");
+			Assert.Contains("Take Picture Pressed", log.Text);
+			Assert.DoesNotContain("Camera Button", Session.Screen());
+			Assert.True(GameManager.i.GameActive, "the press skipped the bill");
+			Session.Run("tapat 512 384");
+			Assert.True(Ride.Until(() => Ride.Shows("Ride Again Button: Ride Again"), 5), "no end screen");
+			Session.Run("wait 1");
 			Renderer photo = EndGameScreen.i.screenshotRenderer;
 			Assert.True(photo.enabled && photo.sharedMaterial.mainTexture.width == 512, "no crash photo");
 			Session.Run("tap Save Photo Button", "wait 0.2");
