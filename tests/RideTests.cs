@@ -139,6 +139,12 @@ static class Ride
 	{
 		CrashIntoTraffic();
 		HostSession.Execute("wait 0.5");
+		SkipToEnd();
+	}
+
+	/// <summary>Taps the medical bill away; returns once the end screen takes taps.</summary>
+	public static void SkipToEnd()
+	{
 		HostSession.Execute("tapat 512 384");
 		Assert.True(Until(() => Shows("Ride Again Button: Ride Again"), 5), "no end screen");
 		HostSession.Execute("wait 1");
@@ -362,9 +368,7 @@ public class RideTests
 			Assert.Contains("Take Picture Pressed", log.Text);
 			Assert.DoesNotContain("Camera Button", Session.Screen());
 			Assert.True(GameManager.i.GameActive, "the press skipped the bill");
-			Session.Run("tapat 512 384");
-			Assert.True(Ride.Until(() => Ride.Shows("Ride Again Button: Ride Again"), 5), "no end screen");
-			Session.Run("wait 1");
+			Ride.SkipToEnd();
 			Renderer photo = EndGameScreen.i.screenshotRenderer;
 			Assert.True(photo.enabled && photo.sharedMaterial.mainTexture.width == 512, "no crash photo");
 			Session.Run("tap Save Photo Button", "wait 0.2");
