@@ -17,6 +17,7 @@ public class BoostsUI : SingletonScript<BoostsUI> {
 
     int boosts;
     Vector3 startScale;
+    Vector3 startPos;
     Jitter tankJitter;
     bool scaledUp;
 
@@ -24,6 +25,7 @@ public class BoostsUI : SingletonScript<BoostsUI> {
 		boosts = SingletonScript<BoostManager>.i.Boosts;
 		boostText.text = boosts.ToString("n0");
         startScale = transform.localScale;
+        startPos = transform.position;
         tankJitter = tank.GetComponent<Jitter>();
         size = SingletonScript<BoostManager>.i.CurrentBoostTankAmount;
         // The tank amount moves the alpha mask: 0 gives an offset of 0.42, 1 gives -0.28, and 0.5
@@ -48,7 +50,6 @@ public class BoostsUI : SingletonScript<BoostsUI> {
 	IEnumerator Animate (float inOffset, float outOffset) {
 		float timer = 0.0f;
 		float length = 1.0f;
-		Vector3 startPos = transform.position;
 		
 		while (timer < length) {
 			transform.position = new Vector3( Mathfx.Berp(startPos.x + inOffset, startPos.x + outOffset, timer/length), startPos.y, startPos.z);

@@ -87,12 +87,12 @@ public class DesaturateEffect : MonoBehaviour
   }
 
   /// <summary>
-  /// Always reports true, so the Blit fallback in OnRenderImage never runs.
+  /// Reports false when no material could be made, so OnRenderImage falls back to a plain Blit.
   /// </summary>
   bool CheckResources ()
   {
     desaturateMaterial = CheckShaderAndCreateMaterial(desaturateShader, desaturateMaterial);
-    return true;
+    return desaturateMaterial;
   }
 
   // Called by camera

@@ -770,11 +770,11 @@ public class GameManager : SingletonScript<GameManager> {
     yield return new WaitForSeconds(0.3f);
 
     for (int i = 0; i < brokenBoneNames.Count; i++) {
-      // When the ragdoll is gone this only waits one frame and then goes on, so the next line
-      // still needs the ragdoll.
+      // When the ragdoll is gone this waits one frame and skips the bone it can no longer show.
       if (motorcycleCrashed == null || motorcycleCrashed.RiderRagdoll == null || motorcycleCrashed.RiderRagdoll.bipedTransform == null) {
         Debug.Log("motorcycle crashed ragdoll bipedtransform is null");
         yield return null;
+        continue;
       }
 
       FloatingText text;
@@ -794,11 +794,11 @@ public class GameManager : SingletonScript<GameManager> {
     if (motorcycleCrashed == null || motorcycleCrashed.RiderRagdoll == null || motorcycleCrashed.RiderRagdoll.bipedTransform == null) {
       Debug.Log("motorcycle crashed ragdoll bipedtransform is null 2");
       yield return null;
+    } else {
+      FloatingText medicalExpensesText = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * 0.8f, Quaternion.identity);
+      medicalExpensesText.moveVel = Vector3.up * 0.5f;
+      medicalExpensesText.Spawn("Estimated Medical Expenses: $" + medicalBill.ToString("n0"));
     }
-
-    FloatingText medicalExpensesText = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * 0.8f, Quaternion.identity);
-    medicalExpensesText.moveVel = Vector3.up * 0.5f;
-    medicalExpensesText.Spawn("Estimated Medical Expenses: $" + medicalBill.ToString("n0"));
 
     if (!MultiplayerGame)
       AchievementManager.ReportAchievement("INSURANCE_NIGHTMARE", (totalMedicalCosts / 10.0e6f) * 100);
@@ -811,7 +811,7 @@ public class GameManager : SingletonScript<GameManager> {
     // A coin flip, 0 or 1, adds the gibberish voice and the birds effect, plus 3 seconds.
     if (UnityEngine.Random.Range(0, 2) == 0) {
       VOManager.i.Play(VOManager.Type.Gibberish);
-      if (motorcycleCrashed.RiderRagdoll.birdsEmitter)
+      if (motorcycleCrashed != null && motorcycleCrashed.RiderRagdoll != null && motorcycleCrashed.RiderRagdoll.birdsEmitter)
         motorcycleCrashed.RiderRagdoll.birdsEmitter.emit = true;
       yield return new WaitForSeconds(3);
     }

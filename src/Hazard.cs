@@ -115,10 +115,9 @@ public class Hazard : MonoBehaviour
 	private MeshRenderer mainRenderer;
 
 	public Renderer MainRenderer() {
-		// The field is filled only by this call, so a renderer already on the object is not
-		// reused.
+		// The field is filled on the first call with the renderer already on the object.
 		if (mainRenderer == null)
-			mainRenderer = gameObject.AddComponent<MeshRenderer>();
+			mainRenderer = gameObject.GetComponent<MeshRenderer>();
 		return mainRenderer;
 	}
 	

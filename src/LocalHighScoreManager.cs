@@ -169,6 +169,7 @@ public class LocalHighScoreManager : SingletonScript<LocalHighScoreManager> {
 				defaultName = name;
 				
 				PlayerPrefs.SetString("DefaultName", defaultName);
+				SaveScores();
 				
 				return;
 			}

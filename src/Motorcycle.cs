@@ -496,7 +496,7 @@ public class Motorcycle : MonoBehaviour {
 		}
 		
 		// Update speed
-		float curTimeInterp = (targetNetworkTime - NetworkTime.Time())/(targetNetworkTime - startNetworkTime);
+		float curTimeInterp = (NetworkTime.Time() - startNetworkTime)/(targetNetworkTime - startNetworkTime);
 		if(!float.IsNaN(curTimeInterp))
 			speed = Mathf.Clamp(Mathf.Lerp(startSpeed, targetSpeed, curTimeInterp), 0.0f, MaxSpeed);
 	}

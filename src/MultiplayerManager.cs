@@ -450,11 +450,13 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		
 	}
 	public void OpponentStartedGame() {
+		bool alreadyInGame = this.opponentInGame;
 		this.opponentInGame = true;
 		
 		Debugx.Log("opponent in game");
 		
-		if(SingletonScript<GameManager>.Exists() && SingletonScript<GameManager>.i.Player != null) {
+		// Answered once, so the two copies do not echo the message back and forth.
+		if(!alreadyInGame && SingletonScript<GameManager>.Exists() && SingletonScript<GameManager>.i.Player != null) {
 			//also send
 			ByteStream bs = new ByteStream();
 			bs.Serialize((int)PacketType.OPPONENT_IN_GAME);

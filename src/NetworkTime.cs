@@ -95,7 +95,7 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 			if(diff<0) {
 				diff = -diff;
 			}
-			if(diff<stdDev) {
+			if(diff<=stdDev) {
 				acceptedResults.Add(timeRequestResults[i]);
 			}
 		}

@@ -74,8 +74,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
         foreach (string leaderboardName in leaderboardNames)
         {
     		PlayGameServices.loadScoresForLeaderboard(leaderboardName, GPGLeaderboardTimeScope.AllTime, true, false);
-        	// Each request raises the pending count by one, and each non-empty success lowers it
-        	// by one.
+        	// Each request raises the pending count by one, and each answer lowers it by one.
         	retrievingScoreboards++;
         }
     }
@@ -83,11 +82,6 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
     void loadScoresSucceededEvent(List<GPGScore> scores)
     {
-    	// An empty result returns early and never lowers the pending count, so that leaderboard
-    	// does not count as answered.
-    	if (scores.Count == 0)
-    		return;
-
     	string playerId = this.PlayerId();
 
 		foreach (GPGScore score in scores)
@@ -99,6 +93,8 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
 			if (!friendlyLeaderboardsDict.ContainsKey(id))
 				friendlyLeaderboardsDict[id] = new List<GPGScore>();
+			// A friend's newer answer replaces the score kept from an earlier one.
+			friendlyLeaderboardsDict[id].RemoveAll(a => a.playerId == score.playerId);
 
 			// The player's own entry is kept apart so that it can be placed into the ranking
 			// separately from the friends.
@@ -121,6 +117,8 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
     void loadScoresFailed(string a, string b)
     {
     	Debug.Log("loadScoresFailed: " + a + " " + b);
+    	// A failed leaderboard still counts as answered, with no scores.
+    	loadScoresSucceededEvent(new List<GPGScore>());
     }
 
     public List<GPGScore> AllScorers(string leaderboardName, int maxCount)

@@ -13,6 +13,11 @@ public class Speedometer : MonoBehaviour {
 	public Transform needleTransform;
     public TextMesh speedText;
     bool redText = false;
+    Vector3 startPos;
+
+	void Awake () {
+		startPos = transform.position;
+	}
     
 	void Update () {
 		if (GameManager.i.Player) {
@@ -50,12 +55,12 @@ public class Speedometer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Slides along x from start+inOffset to start+outOffset in 1 s, then snaps to the end value.
+	/// Slides along x from start+inOffset to start+outOffset in 1 s, then snaps to the end value;
+	/// start is where the speedometer was placed, so each slide ends at the same spots.
 	/// </summary>
 	IEnumerator Animate (float inOffset, float outOffset) {
 		float timer = 0.0f;
 		float length = 1.0f;
-		Vector3 startPos = transform.position;
 		
 		while (timer < length) {
 			transform.position = new Vector3( Mathfx.Berp(startPos.x + inOffset, startPos.x + outOffset, timer/length), startPos.y, startPos.z);

@@ -17,10 +17,10 @@ public class TextureFromQualityLevel : MonoBehaviour {
 
     void Awake() {
         QualitySetting setting = null;
-        // Entries are checked in order and the last one whose minimumLevel is at least the current
-        // level wins, so order matters.
+        // Entries are checked in order and the last one whose minimumLevel the current level
+        // reaches wins, so order matters.
         for (int i = 0; i < settings.Length; i++) {
-            if (settings[i].minimumLevel >= QualitySettings.GetQualityLevel()) {
+            if (QualitySettings.GetQualityLevel() >= settings[i].minimumLevel) {
                 setting = settings[i];
             }
         }

@@ -178,13 +178,12 @@ public class UIScroller : MonoBehaviour
 			// An axis whose range is 0 to 0 does not scroll and gets no spring-back.
 			if(scrollXRange.min != 0.0f || scrollXRange.max != 0.0f)
 			{
-				// These edges are read without the start offset, unlike the clamp in Move.
-				if(mainObject.transform.localPosition.x < (scrollXRange.min + 0.01f) && velocity.x < 0.0f)
+				if(mainObject.transform.localPosition.x < (startPos.x + scrollXRange.min + 0.01f) && velocity.x < 0.0f)
 				{
 					// Pushing toward an edge is turned into a fixed bounce away from it.
 					SetVelocity(springBackVelocity, 0.0f);
 				}
-				else if(mainObject.transform.localPosition.x > (scrollXRange.max - 0.01f) && velocity.x > 0.0f)
+				else if(mainObject.transform.localPosition.x > (startPos.x + scrollXRange.max - 0.01f) && velocity.x > 0.0f)
 				{
 					SetVelocity(-springBackVelocity, 0.0f);
 				}
@@ -192,11 +191,11 @@ public class UIScroller : MonoBehaviour
 			
 			if(scrollYRange.min != 0.0f || scrollYRange.max != 0.0f)
 			{
-				if(mainObject.transform.localPosition.y < (scrollYRange.min + 0.01f) && velocity.y < 0.0f)
+				if(mainObject.transform.localPosition.y < (startPos.y + scrollYRange.min + 0.01f) && velocity.y < 0.0f)
 				{
 					SetVelocity(0.0f, springBackVelocity);
 				}
-				else if(mainObject.transform.localPosition.y > (scrollYRange.max - 0.01f) && velocity.y > 0.0f)
+				else if(mainObject.transform.localPosition.y > (startPos.y + scrollYRange.max - 0.01f) && velocity.y > 0.0f)
 				{
 					SetVelocity(0.0f, -springBackVelocity);
 				}

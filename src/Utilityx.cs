@@ -9,7 +9,7 @@ public static class Utilityx {
 	{
 		int lastLaunchDate = PlayerPrefs.GetInt("LastLaunchDate", 0);
 		
-		int currentDate = DateTime.Today.Year + DateTime.Today.Month + DateTime.Today.Day;
+		int currentDate = DateTime.Today.Year * 10000 + DateTime.Today.Month * 100 + DateTime.Today.Day;
 		
 		return currentDate != lastLaunchDate;
 	}
