@@ -52,6 +52,7 @@ public class AchievementManager : SingletonScript<AchievementManager> {
 		if(completion >= 100)
 		{
 			PlayerPrefs.SetInt(name, 1);
+			a.completed = true;
 		}
 	}
 	

@@ -137,6 +137,7 @@ public class AdManager : SingletonScript<AdManager> {
 						
 			PlayerPrefsx.SetInt("AdNetwork", (int)currentNetwork);
         }
+        www.Dispose();
         
 		if(currentNetwork == AdNetwork.Alternate || currentNetwork == AdNetwork.Split)
 		{

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// Slides the object from startOffset to its starting local position while fading alpha from 0 up,
+/// Slides the object from startOffset beside its starting local position to that position while fading alpha from 0 up,
 /// then removes only this component.
 /// </summary>
 public class FadeInFromSide : MonoBehaviour
@@ -28,7 +28,7 @@ public class FadeInFromSide : MonoBehaviour
 	void Update ()
 	{
 		timer += Time.deltaTime;
-		transform.localPosition = Vector3x.Berp(startOffset, startPos, timer / length);
+		transform.localPosition = Vector3x.Berp(startPos + startOffset, startPos, timer / length);
 		renderer.material.color = new Color(1.0f, 1.0f, 1.0f, timer / length);
 		
 		// Removes the script, not the object, leaving it at its final position and colour.

@@ -495,8 +495,9 @@ public class GameManager : SingletonScript<GameManager> {
       timeSinceBackButtonVisible += Time.deltaTime;
     }
 
-    // Scaled by timeScale so the 0.2 second slow-motion cooldown runs on game time, not real time.
-    secondsSinceLastSlowMo += Time.deltaTime * Time.timeScale;
+    // The physics step's deltaTime is already game time, so the 0.2 second slow-motion cooldown
+    // runs on game time, not real time.
+    secondsSinceLastSlowMo += Time.deltaTime;
   }
 
   IEnumerator SkipMedicalBillHelper() {

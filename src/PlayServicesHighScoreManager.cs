@@ -54,9 +54,9 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
     public void UpdateScores(string[] leaderboardNames)
     {
-    	// Resetting the counter before restarting means a call made while an older request is
-    	// still pending starts the count again from zero.
-    	retrievingScoreboards = 0;
+    	// A count left by an older request that is still pending is kept, so its late answers are
+    	// not taken for this request's.
+    	retrievingScoreboards = Mathf.Max(retrievingScoreboards, 0);
     	StopCoroutine("UpdateScoresHelper");
     	StartCoroutine("UpdateScoresHelper", leaderboardNames);
     }

@@ -58,7 +58,7 @@ public class ScoreUI : MonoBehaviour
 		} else if (score >= 100) {
 			scoreText.transform.localScale = new Vector3(textScale.x * 0.75f, textScale.y * 0.75f, textScale.z * 0.75f);
 		} else if (score >= 10) {
-			scoreText.transform.localScale = new Vector3(textScale.x * 0.75f, textScale.y * 0.75f, textScale.z * 0.85f);
+			scoreText.transform.localScale = new Vector3(textScale.x * 0.75f, textScale.y * 0.75f, textScale.z * 0.75f);
 		}
 	
 		scoreText.text = score.ToString();

@@ -30,6 +30,7 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 		if (SingletonScript<GameManager>.i.MultiplayerGame)
 		{
 			Destroy(gameObject);
+			return;
 		}
 
 		int width = Screen.width;
@@ -50,6 +51,12 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 		texture = new Texture2D(width, height, TextureFormat.ARGB32, false);
 
 		renderTexture.Create();
+	}
+
+	void OnDestroy()
+	{
+		if (renderTexture)
+			renderTexture.Release();
 	}
 
 	public void TakeScreenshotInSeconds(float time)

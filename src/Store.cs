@@ -208,10 +208,11 @@ public class Store : SingletonScript<Store> {
                 if(animateIn) {
                     BerpIn berp = checkmarkTransform.gameObject.GetComponent<BerpIn>();
                     Destroy(berp);
-                    // Removing BerpIn and enlarging the checkmark by 10% restarts its pop-in on a
-                    // new selection. Scale ends at checkmarkStartScale × 1.1 unless other code
-                    // resets it.
-                    checkmarkTransform.localScale = checkmarkStartScale * 1.1f;
+                    // A new BerpIn restarts the checkmark's pop-in on a new selection: from 10%
+                    // larger back to checkmarkStartScale.
+                    checkmarkTransform.localScale = checkmarkStartScale;
+                    berp = checkmarkTransform.gameObject.AddComponent<BerpIn>();
+                    berp.startScale = 1.1f;
                 }
                 checkmarkTransform.renderer.enabled = true;
                 // Parenting the checkmark to the icon makes it follow that icon's slide, pulse and

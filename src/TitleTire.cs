@@ -40,9 +40,8 @@ public class TitleTire : MonoBehaviour {
                 bool hit = Raycast (Inputx.InputPosition(), 0, out hitDetails);
                 if (hit) {              
                 
-                    // Any TitleTire that is hit starts this tire's bounce, not only this tire
-                    // itself.
-                    if (hitDetails.collider.gameObject.GetComponent(typeof(TitleTire)) as TitleTire != null) {
+                    // Only a tap on this tire starts its bounce.
+                    if (hitDetails.collider.gameObject.GetComponent(typeof(TitleTire)) as TitleTire == this) {
                         StartCoroutine("TouchTire");
                         // A half-second wait matches the bounce length, so taps during a bounce do
                         // not restart it.
@@ -53,7 +52,7 @@ public class TitleTire : MonoBehaviour {
                 yield return null;
             }
             
-            while ( ! Inputx.InputDown()) {
+            while (Inputx.InputDown()) {
                 yield return null;
             }
         }

@@ -17,7 +17,7 @@ public class Tutorial : MonoBehaviour {
 	/// Shows a one-time tutorial animation after a delay, then removes itself.
 	/// </summary>
 	IEnumerator Start () {
-        if (webMaterial != null) {
+        if (iPhoneMaterial != null) {
             baseRenderer.material = iPhoneMaterial;
         }
 		baseRenderer.enabled = false;

@@ -29,6 +29,7 @@ public class UIEditableText : MonoBehaviour
 			else
 			{
 				StopAllCoroutines();
+				inputtingText = false;
 			}
 		}
 	}

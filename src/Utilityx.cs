@@ -197,7 +197,8 @@ public static class Utilityx {
 		
 		foreach(Transform child in children)
 		{
-			if(child.name.ToLower().Contains(name.ToLower()))
+			// The children include trans itself, which is checked above.
+			if(child != trans && child.name.ToLower().Contains(name.ToLower()))
 			{
 				foundTransforms.Add(child);
 			}
