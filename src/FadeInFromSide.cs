@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Slides the object from startOffset beside its starting local position to that position while fading alpha from 0 up,
-/// then removes only this component.
+/// Slides the object from startOffset beside its starting local position to that position while
+/// fading alpha from 0 up, then removes only this component.
 /// </summary>
 public class FadeInFromSide : MonoBehaviour
 {
