@@ -100,7 +100,7 @@ public class AnimatedMotorcycle : SingletonScript<AnimatedMotorcycle>
 
 	public void TauntWithVO()
 	{
-		SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
+		VOManager.i.Play(VOManager.Type.CloseCall);
 		Taunt();
 	}
 
@@ -128,10 +128,10 @@ public class AnimatedMotorcycle : SingletonScript<AnimatedMotorcycle>
 	/// </summary>
 	public void ShowName()
 	{
-		nameObject = SingletonScript<TitleManager>.i.floatingName;
+		nameObject = TitleManager.i.floatingName;
 		nameObject.SetActive(true);
 
-		Character character = SingletonScript<CharacterManager>.i.CharacterFromID(motorcycle.characterID);
+		Character character = CharacterManager.i.CharacterFromID(motorcycle.characterID);
 		TextMesh text = nameObject.GetComponentInChildren<TextMesh>();
 		if (text != null && character != null)
 		{

@@ -22,12 +22,12 @@ public class BoostsUI : SingletonScript<BoostsUI> {
     bool scaledUp;
 
 	void Awake () {		
-		boosts = SingletonScript<BoostManager>.i.Boosts;
+		boosts = BoostManager.i.Boosts;
 		boostText.text = boosts.ToString("n0");
         startScale = transform.localScale;
         startPos = transform.position;
         tankJitter = tank.GetComponent<Jitter>();
-        size = SingletonScript<BoostManager>.i.CurrentBoostTankAmount;
+        size = BoostManager.i.CurrentBoostTankAmount;
         // The tank amount moves the alpha mask: 0 gives an offset of 0.42, 1 gives -0.28, and 0.5
         // gives 0.07.
         boostBar.renderer.material.SetTextureOffset("_AlphaTex",new Vector2(Mathf.Lerp(0.42f, -0.28f, size),0));
@@ -37,12 +37,12 @@ public class BoostsUI : SingletonScript<BoostsUI> {
 	}
 
     void Update() {
-        if (boosts != SingletonScript<BoostManager>.i.Boosts) {
-			boosts = SingletonScript<BoostManager>.i.Boosts;
-            boostText.text = SingletonScript<BoostManager>.i.Boosts.ToString("n0");
+        if (boosts != BoostManager.i.Boosts) {
+			boosts = BoostManager.i.Boosts;
+            boostText.text = BoostManager.i.Boosts.ToString("n0");
         }
-        if (size != SingletonScript<BoostManager>.i.CurrentBoostTankAmount) {
-			size = SingletonScript<BoostManager>.i.CurrentBoostTankAmount;
+        if (size != BoostManager.i.CurrentBoostTankAmount) {
+			size = BoostManager.i.CurrentBoostTankAmount;
             boostBar.renderer.material.SetTextureOffset("_AlphaTex",new Vector2(Mathf.Lerp(0.42f, -0.28f, size),0));
         }
     }

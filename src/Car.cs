@@ -47,7 +47,7 @@ public class Car : MonoBehaviour
 		// Activated first, so a car shown for the first time is awake before it is set up.
 		gameObject.SetActive(true);
 
-		player = SingletonScript<GameManager>.i.Player;
+		player = GameManager.i.Player;
 		this.lane = lane;
 		laneOffset = laneOff;
 		drift = 0;
@@ -116,7 +116,7 @@ public class Car : MonoBehaviour
 			return;
 
 		float playerZ = player.transform.position.z;
-		if (SingletonScript<GameManager>.i.GameState == GameState.Crashing && player.RiderRagdoll != null)
+		if (GameManager.i.GameState == GameState.Crashing && player.RiderRagdoll != null)
 			playerZ = player.RiderRagdoll.body.transform.position.z;
 
 		if (playerZ - transform.position.z > 30f)
@@ -169,7 +169,7 @@ public class Car : MonoBehaviour
 		if (newLane == lane)
 			yield break;
 
-		HighwayGameManager highwayGameManager = SingletonScript<HighwayGameManager>.i;
+		HighwayGameManager highwayGameManager = HighwayGameManager.i;
 		Renderer[] signalLights = (highwayGameManager.LaneNumberToPosition(newLane) < transform.position.x) ? leftSignalLights : rightSignalLights;
 
 		// Blinks 0.35 s on, 0.35 s off, first in its own lane, then while it moves over.
@@ -205,7 +205,7 @@ public class Car : MonoBehaviour
 	/// </summary>
 	int NextLane()
 	{
-		HighwayGameManager highwayGameManager = SingletonScript<HighwayGameManager>.i;
+		HighwayGameManager highwayGameManager = HighwayGameManager.i;
 		int shoulder = highwayGameManager.laneCount + 1;
 
 		if (pullingOver)
@@ -223,7 +223,7 @@ public class Car : MonoBehaviour
 
 	float LaneX()
 	{
-		return SingletonScript<HighwayGameManager>.i.LaneNumberToPosition(lane) + laneOffset;
+		return HighwayGameManager.i.LaneNumberToPosition(lane) + laneOffset;
 	}
 
 	/// <summary>
@@ -232,7 +232,7 @@ public class Car : MonoBehaviour
 	/// </summary>
 	float CruiseSpeed()
 	{
-		HighwayGameManager highwayGameManager = SingletonScript<HighwayGameManager>.i;
+		HighwayGameManager highwayGameManager = HighwayGameManager.i;
 		if (highwayGameManager.LaneIsShoulder(lane))
 			return 12f + laneOffset * 2f;
 		return Mathf.Lerp(38f, 28f, Mathf.InverseLerp(1, highwayGameManager.laneCount, lane)) + laneOffset * 2f;

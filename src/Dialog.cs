@@ -27,13 +27,13 @@ public class Dialog : MonoBehaviour {
 		buttonEventsDict = new Dictionary<string, ButtonEvent>();
 		DialogManager.visible = true;
 		
-		SingletonScript<GameCamera>.i.inputBlocker.enabled = true;
+		GameCamera.i.inputBlocker.enabled = true;
 	}
 	
 	void OnDisable() {
 		DialogManager.visible = false;
 		
-		SingletonScript<GameCamera>.i.inputBlocker.enabled = false;
+		GameCamera.i.inputBlocker.enabled = false;
 	}
 	
 	void Start() {

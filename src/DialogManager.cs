@@ -19,7 +19,7 @@ public class DialogManager : SingletonScript<DialogManager> {
 	public static Dialog ShowOneButtonDialog(string title, string bodyText, string button1Message) {
 		// The dialog's Start calls Show, so it appears on the next frame; call SetEvent on the
 		// returned dialog for each button.
-		var dialog = Script.Instantiate<Dialog>(SingletonScript<DialogManager>.i.oneButtonDialogPrefab);
+		var dialog = Script.Instantiate<Dialog>(DialogManager.i.oneButtonDialogPrefab);
 		
 		dialog.titleText.text = title;
 		dialog.bodyText.text = bodyText;
@@ -30,7 +30,7 @@ public class DialogManager : SingletonScript<DialogManager> {
 	
 	public static Dialog ShowTwoButtonDialog(string title, string bodyText, string button1Message, string button2Message) {
 		
-		var dialog = Script.Instantiate<Dialog>(SingletonScript<DialogManager>.i.twoButtonDialogPrefab);
+		var dialog = Script.Instantiate<Dialog>(DialogManager.i.twoButtonDialogPrefab);
 
 		dialog.titleText.text = title;
 		dialog.bodyText.text = bodyText;
@@ -46,7 +46,7 @@ public class DialogManager : SingletonScript<DialogManager> {
 	/// </summary>
 	public static Dialog ShowThreeButtonDialog(string title, string button1Message, string button2Message, string button3Message) {
 		
-		var dialog = Script.Instantiate<Dialog>(SingletonScript<DialogManager>.i.threeButtonDialogPrefab);
+		var dialog = Script.Instantiate<Dialog>(DialogManager.i.threeButtonDialogPrefab);
 		
 		dialog.titleText.text = title;
 		dialog.buttonText[0].text = button1Message;
@@ -58,7 +58,7 @@ public class DialogManager : SingletonScript<DialogManager> {
 
 	public static Dialog ShowFourButtonDialog(string title, string button1Message, string button2Message, string button3Message, string button4Message) {
 		
-		var dialog = Script.Instantiate<Dialog>(SingletonScript<DialogManager>.i.fourButtonDialogPrefab);
+		var dialog = Script.Instantiate<Dialog>(DialogManager.i.fourButtonDialogPrefab);
 
 		dialog.titleText.text = title;
 		dialog.buttonText[0].text = button1Message;

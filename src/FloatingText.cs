@@ -44,7 +44,7 @@ public class FloatingText : MonoBehaviour
     textMesh.renderer.enabled = true;
     textMesh.renderer.material.color = originalColor;
     // The gas cap icon is shown only outside multiplayer games.
-    if (gasCapRenderer && !SingletonScript<GameManager>.i.MultiplayerGame)
+    if (gasCapRenderer && !GameManager.i.MultiplayerGame)
     {
       gasCapRenderer.enabled = true;
       gasCapRenderer.material.color = originalColor;

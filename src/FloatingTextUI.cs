@@ -43,7 +43,7 @@ public class FloatingTextUI : SingletonScript<FloatingTextUI>
     textMesh.renderer.enabled = true;
     textMeshMaterial.color = originalColor;
     // The gas cap stays hidden in multiplayer games, but Update still updates its colour.
-    if (!SingletonScript<GameManager>.i.MultiplayerGame)
+    if (!GameManager.i.MultiplayerGame)
     {
       gasCapRenderer.enabled = true;
       gasCapMaterial.color = originalColor;

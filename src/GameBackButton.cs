@@ -37,7 +37,7 @@ public class GameBackButton : UIButton
 
   void Update ()
   {
-    bool visible = SingletonScript<GameManager>.i.ShouldShowBackButton && !SingletonScript<GameManager>.i.Paused && SingletonScript<GameManager>.i.GameState != GameState.EndGame;
+    bool visible = GameManager.i.ShouldShowBackButton && !GameManager.i.Paused && GameManager.i.GameState != GameState.EndGame;
 
     // Show and Hide are called only when the state changes, not every frame.
     if (visible && !this.Visible)

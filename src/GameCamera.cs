@@ -123,7 +123,7 @@ public class GameCamera : SingletonScript<GameCamera>
 
   void LateUpdate ()
   {
-    if (SingletonScript<GameManager>.i.GameState == GameState.Playing && CameraState == CameraState.FollowingPlayer)
+    if (GameManager.i.GameState == GameState.Playing && CameraState == CameraState.FollowingPlayer)
     {
       // Once the player is no longer alive, position is left to the crash coroutines.
       if (player.IsAlive ()) {
@@ -219,12 +219,12 @@ public class GameCamera : SingletonScript<GameCamera>
   {
     float timer = 0.0f;
     // The first run in a session uses a long 13 second intro; later runs use 1.5 seconds.
-    float length = SingletonScript<GameManager>.i.FirstRunOfSession ? 13.0f : 1.5f;
+    float length = GameManager.i.FirstRunOfSession ? 13.0f : 1.5f;
 
     Vector3 lookAtOffset = new Vector3(0.0f, 0.0f, 2.5f);
     Vector3 cameraPosOffset = new Vector3(6.0f, 2.5f, -2.5f);
     
-    if (SingletonScript<GameManager>.i.FirstRunOfSession || SingletonScript<GameManager>.i.MultiplayerGame)
+    if (GameManager.i.FirstRunOfSession || GameManager.i.MultiplayerGame)
       cameraPosOffset = new Vector3(6.0f, 2.5f, -2.5f);
     else
       cameraPosOffset = new Vector3(3.0f,1.0f, -5.5f);
@@ -233,13 +233,13 @@ public class GameCamera : SingletonScript<GameCamera>
     {
       // On later single-player runs, the camera pulls back along z from 0 to -5.5 while the intro
       // plays.
-      if (!SingletonScript<GameManager>.i.FirstRunOfSession && !SingletonScript<GameManager>.i.MultiplayerGame)
+      if (!GameManager.i.FirstRunOfSession && !GameManager.i.MultiplayerGame)
         cameraPosOffset = Vector3x.Hermite(new Vector3(3.0f, 1.0f, 0.0f), new Vector3(3.0f, 1.0f, -5.5f), timer / length);
 
       Vector3 lookAtPos = player.transform.position + lookAtOffset;
       Vector3 currentPos = player.transform.position + cameraPosOffset;
 
-      if (SingletonScript<GameManager>.i.MultiplayerGame)
+      if (GameManager.i.MultiplayerGame)
       {
         // Multiplayer centres the camera on x = 0 and moves it 3 units further back.
         lookAtPos.x = currentPos.x = 0.0f;
@@ -253,12 +253,12 @@ public class GameCamera : SingletonScript<GameCamera>
       yield return null;
     }
 
-    if (SingletonScript<GameManager>.i.MultiplayerGame)
+    if (GameManager.i.MultiplayerGame)
     {
-      SingletonScript<MultiplayerManager>.i.BeginMatch ();
+      MultiplayerManager.i.BeginMatch ();
 
       // Holds the intro framing until the match is ready and the tutorial is closed.
-      while (!SingletonScript<MultiplayerManager>.i.MatchReady () || MultiplayerTutorial.visible)
+      while (!MultiplayerManager.i.MatchReady () || MultiplayerTutorial.visible)
       {
         Vector3 lookAtPos = player.transform.position + lookAtOffset;
         Vector3 currentPos = player.transform.position + cameraPosOffset;
@@ -289,14 +289,14 @@ public class GameCamera : SingletonScript<GameCamera>
     float length = 1.75f;
 
     Vector3 lookAtOffset = new Vector3(0.0f, 0.0f, 2.5f);
-    Vector3 cameraPosOffset = (SingletonScript<GameManager>.i.FirstRunOfSession || SingletonScript<GameManager>.i.MultiplayerGame) ? new Vector3(6.0f, 2.5f, -2.5f) : new Vector3(3.0f,1.0f, -5.5f);
+    Vector3 cameraPosOffset = (GameManager.i.FirstRunOfSession || GameManager.i.MultiplayerGame) ? new Vector3(6.0f, 2.5f, -2.5f) : new Vector3(3.0f,1.0f, -5.5f);
 		
     while (timer < length)
     {
       Vector3 lookAtPos = player.transform.position + lookAtOffset;
       Vector3 startPos = player.transform.position + cameraPosOffset;
 
-      if (SingletonScript<GameManager>.i.MultiplayerGame)
+      if (GameManager.i.MultiplayerGame)
       {
         lookAtPos.x = startPos.x = 0.0f;
         // Here the pan starts 2 units back, not 3 as in the intro, so the first frame can jump
@@ -468,7 +468,7 @@ public class GameCamera : SingletonScript<GameCamera>
   /// </summary>
   private void scoreEvent (Motorcycle scoringMotorcycle, float carDistance)
   {
-    if (!SingletonScript<GameManager>.i.MultiplayerGame)
+    if (!GameManager.i.MultiplayerGame)
       cameraShake.Add (Random.Range (0.08f, 0.16f));
   }
 

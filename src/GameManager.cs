@@ -906,27 +906,27 @@ public class GameManager : SingletonScript<GameManager> {
 
     if (!MultiplayerGame) {
       Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
-      analyticsDict["Close Calls"] = SingletonScript<GameManager>.i.CloseCallsScore.ToString();
-      analyticsDict["Gas Caps Earned"] = SingletonScript<GameManager>.i.EarnedGasCaps.ToString();
-      analyticsDict["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
+      analyticsDict["Close Calls"] = GameManager.i.CloseCallsScore.ToString();
+      analyticsDict["Gas Caps Earned"] = GameManager.i.EarnedGasCaps.ToString();
+      analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
       analyticsDict["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
-      analyticsDict["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-      analyticsDict["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-      analyticsDict["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-      analyticsDict["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+      analyticsDict["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+      analyticsDict["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+      analyticsDict["Boosts"] = BoostManager.i.Boosts.ToString();
+      analyticsDict["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
       analyticsDict["SessionM Achievements Awarded"] = SessionMManager.AchievementsAwarded().ToString();
-      analyticsDict["Mission Number"] = SingletonScript<MissionManager>.i.CurrentLevel.ToString();
+      analyticsDict["Mission Number"] = MissionManager.i.CurrentLevel.ToString();
       Analytics.TrackEvent("Game Over", analyticsDict);
     }
     else {
       Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
-      analyticsDict["Your Close Calls"] = SingletonScript<GameManager>.i.CloseCallsScore.ToString();
-      analyticsDict["Their Close Calls"] = SingletonScript<GameManager>.i.OpponentScore.ToString();
-      analyticsDict["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
-      analyticsDict["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-      analyticsDict["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-      analyticsDict["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-      analyticsDict["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+      analyticsDict["Your Close Calls"] = GameManager.i.CloseCallsScore.ToString();
+      analyticsDict["Their Close Calls"] = GameManager.i.OpponentScore.ToString();
+      analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
+      analyticsDict["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+      analyticsDict["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+      analyticsDict["Boosts"] = BoostManager.i.Boosts.ToString();
+      analyticsDict["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
       analyticsDict["SessionM Achievements Awarded"] = SessionMManager.AchievementsAwarded().ToString();
       Analytics.TrackEvent("Multiplayer Game Over", analyticsDict);
     }
@@ -1199,14 +1199,14 @@ public class GameManager : SingletonScript<GameManager> {
     UIButton rideAgainButton = UIButton.Find("End Game Screen/Replay Buttons/Ride Again Button");
 
     Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
-    analyticsDict["Close Calls"] = SingletonScript<GameManager>.i.CloseCallsScore.ToString();
-    analyticsDict["Gas Caps Earned"] = SingletonScript<GameManager>.i.EarnedGasCaps.ToString();
-    analyticsDict["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
+    analyticsDict["Close Calls"] = GameManager.i.CloseCallsScore.ToString();
+    analyticsDict["Gas Caps Earned"] = GameManager.i.EarnedGasCaps.ToString();
+    analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
     analyticsDict["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
-    analyticsDict["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-    analyticsDict["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+    analyticsDict["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Boosts"] = BoostManager.i.Boosts.ToString();
+    analyticsDict["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
     analyticsDict["SessionM Achievements Awarded"] = SessionMManager.AchievementsAwarded().ToString();
     Analytics.TrackEvent("Ride Again After Game Over", analyticsDict);
 
@@ -1327,12 +1327,12 @@ public class GameManager : SingletonScript<GameManager> {
       MultiplayerManager.i.LeaveMatch();
 
     Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
-    analyticsDict["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
+    analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
     analyticsDict["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
-    analyticsDict["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-    analyticsDict["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+    analyticsDict["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Boosts"] = BoostManager.i.Boosts.ToString();
+    analyticsDict["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
     Analytics.TrackEvent("Quit Game", analyticsDict);
 
     Application.LoadLevel("Title");
@@ -1343,14 +1343,14 @@ public class GameManager : SingletonScript<GameManager> {
       MultiplayerManager.i.LeaveMatch();
 
     Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
-    analyticsDict["Close Calls"] = SingletonScript<GameManager>.i.CloseCallsScore.ToString();
-    analyticsDict["Gas Caps Earned"] = SingletonScript<GameManager>.i.EarnedGasCaps.ToString();
-    analyticsDict["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
+    analyticsDict["Close Calls"] = GameManager.i.CloseCallsScore.ToString();
+    analyticsDict["Gas Caps Earned"] = GameManager.i.EarnedGasCaps.ToString();
+    analyticsDict["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
     analyticsDict["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
-    analyticsDict["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-    analyticsDict["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-    analyticsDict["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+    analyticsDict["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+    analyticsDict["Boosts"] = BoostManager.i.Boosts.ToString();
+    analyticsDict["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
     analyticsDict["SessionM Achievements Awarded"] = SessionMManager.AchievementsAwarded().ToString();
     Analytics.TrackEvent("Main Menu After Game Over", analyticsDict);
 
@@ -1372,7 +1372,7 @@ public class GameManager : SingletonScript<GameManager> {
   }
 
   void opponentDisconnectedEvent() {
-    if (SingletonScript<GameManager>.i.MultiplayerGame) {
+    if (GameManager.i.MultiplayerGame) {
       if (GameObject.Find("MP Opponent Left")) {
         GameObject.Find("MP Opponent Left").renderer.enabled = true;
       }

@@ -38,7 +38,7 @@ public class Hazard : MonoBehaviour
 			hazardLights[i].enabled = true;
 
 		// Update reads this player, so Show must run before the component is enabled.
-		player = SingletonScript<GameManager>.i.Player;
+		player = GameManager.i.Player;
 		this.enabled = true;
 	}
 
@@ -88,7 +88,7 @@ public class Hazard : MonoBehaviour
 		
 		// During a crash, distance is measured from the ragdoll, which keeps moving after the
 		// bike.
-		if (SingletonScript<GameManager>.i.GameState == GameState.Crashing && player.RiderRagdoll != null)
+		if (GameManager.i.GameState == GameState.Crashing && player.RiderRagdoll != null)
 		  playerPositionZ = player.RiderRagdoll.body.transform.position.z;
 		
 		float distance = playerPositionZ - transform.position.z;

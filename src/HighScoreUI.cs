@@ -57,13 +57,13 @@ public class HighScoreUI : UIScreen
 		
 		// Arcade and Fugitive keep separate score tables, so the record shown follows the current
 		// game type.
-		string id = (SingletonScript<GameManager>.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";
+		string id = (GameManager.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";
 		
 		// Only the first entry of the table is read as the record; with no entry the panel hides
 		// right away.
-		if ( SingletonScript<LocalHighScoreManager>.i.LocalScoresDict.ContainsKey(id) && SingletonScript<LocalHighScoreManager>.i.LocalScoresDict[id].Count >= 1 ) 
+		if ( LocalHighScoreManager.i.LocalScoresDict.ContainsKey(id) && LocalHighScoreManager.i.LocalScoresDict[id].Count >= 1 ) 
 		{
-			LocalScore my = SingletonScript<LocalHighScoreManager>.i.LocalScoresDict[id][0];
+			LocalScore my = LocalHighScoreManager.i.LocalScoresDict[id][0];
 			record = my.score;
 			
 			text.Text = my.score.ToString();
@@ -71,7 +71,7 @@ public class HighScoreUI : UIScreen
 			// The metadata holds the character id as text; an empty or missing value falls back to
 			// id 1000, and a non-numeric one makes int.Parse throw.
 			int charId = (my.metadata != null && my.metadata != string.Empty ? int.Parse(my.metadata) : 1000);
-			Texture2D tex = SingletonScript<CharacterManager>.i.IconTexture(charId);
+			Texture2D tex = CharacterManager.i.IconTexture(charId);
 			pictureRenderer.material.mainTexture = tex;
 		}
 		else

@@ -31,7 +31,7 @@ public class HighwayParticleEffect : MonoBehaviour {
 		}
 
 		// Start sets the first state; later changes come from highwayChangedEvent.
-		Utilityx.SetVisibility(transform, highwayNum == SingletonScript<HighwayManager>.i.CurrentHighway);
+		Utilityx.SetVisibility(transform, highwayNum == HighwayManager.i.CurrentHighway);
 	}
 	
 	void highwayChangedEvent(int num)

@@ -104,7 +104,7 @@ public class MissionManager : SingletonScript<MissionManager> {
 	public void LogEvent(string eventName, int value, bool increment = false) {
 		if (currentMission == null || currentMission.completed) return;
 		if (eventName != eventNames[(int)currentMission.missionEvent]) return;
-		if (!SingletonScript<GameManager>.Exists() || !SingletonScript<GameManager>.i.SingleplayerGame) return;
+		if (!GameManager.Exists() || !GameManager.i.SingleplayerGame) return;
 
 		currentMission.progress = increment ? currentMission.progress + value : Mathf.Max(currentMission.progress, value);
 

@@ -203,7 +203,7 @@ public class Motorcycle : MonoBehaviour {
 		speed = 115.0f;
 		
 		// Grab the selected ragdoll prefab and make an instance
-		var ragdollPrefab = SingletonScript<CharacterManager>.i.CharacterRagdoll(characterID);
+		var ragdollPrefab = CharacterManager.i.CharacterRagdoll(characterID);
 		riderRagdoll = Instantiate(ragdollPrefab) as Ragdoll;
 		// The ragdoll is created hidden, ready for a crash, and is removed in OnDestroy.
 		riderRagdoll.gameObject.SetActive(false);
@@ -212,10 +212,10 @@ public class Motorcycle : MonoBehaviour {
 		SetFlames(false);
 		backSmokeEmitter.emit = false;
 		
-		carHitCrumbs = SingletonScript<MotorcycleManager>.i.carHitCrumbs;
-		constructionHitCrumbs = SingletonScript<MotorcycleManager>.i.constructionHitCrumbs;
-		boostClip = SingletonScript<MotorcycleManager>.i.boostClip;
-		boostEndClip = SingletonScript<MotorcycleManager>.i.boostEndClip;
+		carHitCrumbs = MotorcycleManager.i.carHitCrumbs;
+		constructionHitCrumbs = MotorcycleManager.i.constructionHitCrumbs;
+		boostClip = MotorcycleManager.i.boostClip;
+		boostEndClip = MotorcycleManager.i.boostEndClip;
 		
 		// If low quality, do not show smoke
 		if(QualitySettings.GetQualityLevel() == 0){
@@ -234,22 +234,22 @@ public class Motorcycle : MonoBehaviour {
 		// Starting riding
 		animationTarget.Play("drive-loop");
 
-		if(!SingletonScript<GameManager>.i.FirstRunOfSession && !SingletonScript<GameManager>.i.MultiplayerGame){
+		if(!GameManager.i.FirstRunOfSession && !GameManager.i.MultiplayerGame){
 			// On later single-player runs the bike starts off to one side so AnimateDriveIn can
 			// swing it into the lane.
 			transform.position = transform.position + Vector3.right * -2.82f;
 		}
 
 		// The first run of a session waits much longer than later runs.
-		float waitTime = (SingletonScript<GameManager>.i.FirstRunOfSession) ? 10.8f : 0.5f;
+		float waitTime = (GameManager.i.FirstRunOfSession) ? 10.8f : 0.5f;
 		
 		yield return null;
 		
 		yield return new WaitForSeconds(waitTime);
 		
-		if(SingletonScript<GameManager>.i.MultiplayerGame){
+		if(GameManager.i.MultiplayerGame){
 			// Wait for players to get into position
-			while(!SingletonScript<MultiplayerManager>.i.MatchReady()){
+			while(!MultiplayerManager.i.MatchReady()){
 				yield return null;	
 			}
 		}
@@ -257,20 +257,20 @@ public class Motorcycle : MonoBehaviour {
 		// Play Engine Rev
 		engineRevCrumb.Play();
 
-		if(!SingletonScript<GameManager>.i.FirstRunOfSession && !SingletonScript<GameManager>.i.MultiplayerGame){
+		if(!GameManager.i.FirstRunOfSession && !GameManager.i.MultiplayerGame){
 			StartCoroutine(AnimateDriveIn());
 		}else{
 			animationTarget.Play("whellie");
-			SingletonScript<VOManager>.i.Play(VOManager.Type.LevelStart);
+			VOManager.i.Play(VOManager.Type.LevelStart);
 		}
 		
 		// Apply players profile to their bodies	
-		if(SingletonScript<GameManager>.i.MultiplayerGame && SingletonScript<GameManager>.i.Opponent == this){
+		if(GameManager.i.MultiplayerGame && GameManager.i.Opponent == this){
 			// This bike is the opponent
-			riderRagdoll.bodyRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BodyTexture(SingletonScript<MultiplayerManager>.i.OpponentCharacterID, SingletonScript<MultiplayerManager>.i.OpponentBodyTex);
+			riderRagdoll.bodyRenderer.material.mainTexture = CharacterManager.i.BodyTexture(MultiplayerManager.i.OpponentCharacterID, MultiplayerManager.i.OpponentBodyTex);
 		}else{
 			// This bike is the player
-			riderRagdoll.bodyRenderer.material.mainTexture = SingletonScript<CharacterManager>.i.BodyTexture(SingletonScript<CharacterManager>.i.SelectedCharacterID,SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacterID));		
+			riderRagdoll.bodyRenderer.material.mainTexture = CharacterManager.i.BodyTexture(CharacterManager.i.SelectedCharacterID,CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacterID));		
 		}
 	}
 	
@@ -297,7 +297,7 @@ public class Motorcycle : MonoBehaviour {
 		
 		SetFlames(false, true);
 		animationTarget.Play("drive-act-1");
-		SingletonScript<VOManager>.i.Play(VOManager.Type.LevelStart);
+		VOManager.i.Play(VOManager.Type.LevelStart);
 		
 		timer = 0.0f;
 		length = 1.5f;
@@ -319,8 +319,8 @@ public class Motorcycle : MonoBehaviour {
 		// Only one trick can run at a time. A taunt during a trick is ignored, with no voice line
 		// or mission event.
 		if(!doingTrick){
-			SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
-			SingletonScript<MissionManager>.i.LogEvent("TAUNT", 1, true);
+			VOManager.i.Play(VOManager.Type.CloseCall);
+			MissionManager.i.LogEvent("TAUNT", 1, true);
 			StartCoroutine("TrickHelper", tricks[trickNum]);
 		}
 	}
@@ -346,7 +346,7 @@ public class Motorcycle : MonoBehaviour {
 	
 	void Update () {
 		// Player is ghost bike and it is time to update with server info
-		if(!playerControlled && SingletonScript<GameManager>.i.GameActive && SingletonScript<GameManager>.i.MultiplayerGame){
+		if(!playerControlled && GameManager.i.GameActive && GameManager.i.MultiplayerGame){
 			MultiplayerUpdate();
 		}
 		
@@ -374,42 +374,42 @@ public class Motorcycle : MonoBehaviour {
 		float slowDownFOV = 48.0f;
 		
 		// Arcade and Fugitive are the same movement code...
-		if(SingletonScript<GameManager>.i.GameType == GameType.Arcade || SingletonScript<GameManager>.i.GameType == GameType.Fugitive){
+		if(GameManager.i.GameType == GameType.Arcade || GameManager.i.GameType == GameType.Fugitive){
 			// Boost button logic
-			if(isBoosting && SingletonScript<BoostManager>.i.IsBoostAvailable()){
+			if(isBoosting && BoostManager.i.IsBoostAvailable()){
 				// Eases speed a small step toward 1.2 x MaxSpeed each physics tick, so boosting
 				// can push past MaxSpeed (up to 276). Boost is drained every tick this branch
 				// runs.
 				speed = Mathf.SmoothStep(speed, MaxSpeed*1.2f, 0.035f);
-				SingletonScript<BoostManager>.i.UseBoost();
+				BoostManager.i.UseBoost();
 
 				// usingBoost makes the flame, audio and UI changes happen once per boost press
 				// rather than every tick.
 				if(!usingBoost){
 					SetFlames(true, true);
-					SingletonScript<BoostsUI>.i.ScaleUp();
+					BoostsUI.i.ScaleUp();
 					usingBoost = true;
 				}
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera && !slowMo)
+				if(GameCamera.i.ThirdPersonCamera && !slowMo)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, boostFOV, 0.1f);
 					
-				if(!SingletonScript<Vignette>.i.Visible && !SingletonScript<Vignette>.i.Animating && QualitySettings.GetQualityLevel() >= 2)
-					SingletonScript<Vignette>.i.Show();
+				if(!Vignette.i.Visible && !Vignette.i.Animating && QualitySettings.GetQualityLevel() >= 2)
+					Vignette.i.Show();
 			}else if(!burstingFlames){
 				if(usingBoost){
 					SetFlames(false, true);
-					SingletonScript<BoostsUI>.i.ScaleDown();
+					BoostsUI.i.ScaleDown();
 					usingBoost = false;
 				}
 				
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera && !slowMo)
+				if(GameCamera.i.ThirdPersonCamera && !slowMo)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, normalFOV, 0.1f);
 				
-				if(SingletonScript<Vignette>.i.Visible && !SingletonScript<Vignette>.i.Animating)
-					SingletonScript<Vignette>.i.Hide(false);
+				if(Vignette.i.Visible && !Vignette.i.Animating)
+					Vignette.i.Hide(false);
 			}
-		}else if(SingletonScript<GameManager>.i.GameType == GameType.ArcadeMultiplayer){
-			float mpBikeSpeed = SingletonScript<GameManager>.i.MultiplayerMotorcycleSpeed;
+		}else if(GameManager.i.GameType == GameType.ArcadeMultiplayer){
+			float mpBikeSpeed = GameManager.i.MultiplayerMotorcycleSpeed;
 			
 			if(isBraking){
 				// Braking is clamped to within 10 of the shared multiplayer speed, so both bikes
@@ -417,12 +417,12 @@ public class Motorcycle : MonoBehaviour {
 				speed = Mathf.Clamp(speed - 0.08f, mpBikeSpeed - 10.0f, mpBikeSpeed + 10.0f);
 				rearLight.DoubleSize();
 				
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera)
+				if(GameCamera.i.ThirdPersonCamera)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, slowDownFOV, 0.1f);
 			}else{
 				rearLight.OriginalSize();
 
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera)
+				if(GameCamera.i.ThirdPersonCamera)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, normalFOV, 0.1f);
 			}
 			
@@ -438,7 +438,7 @@ public class Motorcycle : MonoBehaviour {
 
 				SetFlames(true);
 				
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera)
+				if(GameCamera.i.ThirdPersonCamera)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, boostFOV, 0.1f);
 					
 			} else {
@@ -451,7 +451,7 @@ public class Motorcycle : MonoBehaviour {
 					}
 				}
 				
-				if(SingletonScript<GameCamera>.i.ThirdPersonCamera)
+				if(GameCamera.i.ThirdPersonCamera)
 					Camera.main.fieldOfView = Mathf.SmoothStep(Camera.main.fieldOfView, normalFOV, 0.1f);
 			}
 		}
@@ -478,12 +478,12 @@ public class Motorcycle : MonoBehaviour {
 			return;
 		
 		// Update position and Move player bundle
-		Motorcycle player = SingletonScript<GameManager>.i.Player;
+		Motorcycle player = GameManager.i.Player;
 		
 		Vector3 newPosition = transform.position;
 		newPosition.x = Mathf.MoveTowards(transform.position.x, targetXPosition, Time.deltaTime*1.5f);
 		
-		if(SingletonScript<MultiplayerManager>.i.isServer && SingletonScript<GameManager>.i.Opponent == this){
+		if(MultiplayerManager.i.isServer && GameManager.i.Opponent == this){
 			// Z is handled only on the server's copy of the opponent, and only relative to the
 			// local player, so the gap moves from startZOffset toward the sent offset.
 			newPosition.z = Mathf.MoveTowards((player.transform.position.z + startZOffset), (player.transform.position.z + targetZOffset), Time.deltaTime*0.15f * speed);
@@ -502,7 +502,7 @@ public class Motorcycle : MonoBehaviour {
 	}
 	
 	public void MultiplayerUpdateTargets(Vector3 pos, Quaternion rot, float sp, float dt){
-		Motorcycle player = SingletonScript<GameManager>.i.Player;
+		Motorcycle player = GameManager.i.Player;
 		
 		// Updating position
 		startNetworkTime = NetworkTime.Time();
@@ -531,24 +531,24 @@ public class Motorcycle : MonoBehaviour {
 		}
 		
 		// Boost is only earned when not already boosting, and never in multiplayer.
-		if(!isBoosting && !SingletonScript<GameManager>.i.MultiplayerGame){
-			SingletonScript<BoostManager>.i.EarnBoost();
-			SingletonScript<BoostsUI>.i.QuickJitter();
+		if(!isBoosting && !GameManager.i.MultiplayerGame){
+			BoostManager.i.EarnBoost();
+			BoostsUI.i.QuickJitter();
 		}
 		
 		// Set new score
-		if(!SingletonScript<GameManager>.i.MultiplayerGame){
+		if(!GameManager.i.MultiplayerGame){
 			if(score > HighScoreUI.i.record)
 				HighScoreUI.i.BeatScore();
 		}
 		
-		if(SingletonScript<GameManager>.i.Player == this){
+		if(GameManager.i.Player == this){
 			string[] avals = {"Close Call!", "Showoff!", "Dangerous!", "Mad Man!", "Perfect!"};
 			Vector3[] bvals = {new Vector3(12.0f, 0.25f, 0.0f), new Vector3(11.5f, 0.25f, 0.0f), new Vector3(13.0f, 0.25f, 0.0f), new Vector3(11.8f, 0.25f, 0.0f), new Vector3(11.4f, 0.25f, 0.0f)};
 			
 			// Spawn floating text
-			if(SingletonScript<GameCamera>.i.BirdsEyeCamera){
-				if(!SingletonScript<GameManager>.i.MultiplayerGame){
+			if(GameCamera.i.BirdsEyeCamera){
+				if(!GameManager.i.MultiplayerGame){
 					// earnedGasCaps must be 1 to 5 in single player, because it indexes avals and
 					// bvals. Anything else throws.
 					floatingText.Spawn(avals[earnedGasCaps-1] + " +" + earnedGasCaps);
@@ -557,22 +557,22 @@ public class Motorcycle : MonoBehaviour {
 					floatingText.Spawn("Close Call!");
 				}
 			}else{
-				if(!SingletonScript<GameManager>.i.MultiplayerGame){
-					SingletonScript<FloatingTextUI>.i.Show(avals[earnedGasCaps-1] + " +" + earnedGasCaps);
+				if(!GameManager.i.MultiplayerGame){
+					FloatingTextUI.i.Show(avals[earnedGasCaps-1] + " +" + earnedGasCaps);
 				}else{
-					SingletonScript<FloatingTextUI>.i.Show("Close Call!");	
+					FloatingTextUI.i.Show("Close Call!");	
 				}
 			}
 		}
 	}
 	
 	public void IncreaseSpeed(float difference = 0.0f){
-		if(!SingletonScript<GameManager>.i.MultiplayerGame){
+		if(!GameManager.i.MultiplayerGame){
 			if(speed < MaxSpeed){
 				speed += 6.0f;
 			}
 
-			SingletonScript<MissionManager>.i.LogEvent("SPEED_TARGET", (int)VisibleSpeed());
+			MissionManager.i.LogEvent("SPEED_TARGET", (int)VisibleSpeed());
 		}else{
 			speed += difference;
 		}
@@ -658,7 +658,7 @@ public class Motorcycle : MonoBehaviour {
 		if(layer == Layers.Traffic || layer == Layers.RailMesh || layer == Layers.Construction || layer == Layers.Roadside){
 			// Only the local player crashes from collisions. The opponent's crash arrives by other
 			// means.
-			if(alive && SingletonScript<GameManager>.i.Player == this){
+			if(alive && GameManager.i.Player == this){
 				Debugx.Log("Crashed into " + collision.gameObject.name);
 				Crash(layer);
 			}
@@ -718,23 +718,23 @@ public class Motorcycle : MonoBehaviour {
 		animationTarget.enabled = false;
 		
 		// Only the local player ends the match and sends the crash message, so it is sent once.
-		if(SingletonScript<GameManager>.i.MultiplayerGame && SingletonScript<GameManager>.i.Player == this){
-			SingletonScript<MultiplayerManager>.i.EndMatch(MatchEnd.Crash, this);
+		if(GameManager.i.MultiplayerGame && GameManager.i.Player == this){
+			MultiplayerManager.i.EndMatch(MatchEnd.Crash, this);
 			
-			string alias =  SingletonScript<MultiplayerManager>.i.Alias() + " crashed";
+			string alias =  MultiplayerManager.i.Alias() + " crashed";
 			
 			// Assign a nickname for the crash
 			if(collisionLayer == Layers.Traffic || collisionLayer == Layers.Roadside){
 				string[] crashofs = {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
-				alias =  SingletonScript<MultiplayerManager>.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
 			}
 			else if(collisionLayer == Layers.RailMesh){
 				string[] crashofs = {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
-				alias =  SingletonScript<MultiplayerManager>.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
 			}
 			else if(collisionLayer == Layers.Construction){
 				string[] crashofs = {"doesn't respect construction equipment", "nailed into some hazards"};
-				alias =  SingletonScript<MultiplayerManager>.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
 			}
 			
 			ByteStream data = new ByteStream();
@@ -758,7 +758,7 @@ public class Motorcycle : MonoBehaviour {
 		riderMesh.SetActive(false);
 		
 		// Send crash notification to game manager
-		SingletonScript<GameManager>.i.Crash(this);
+		GameManager.i.Crash(this);
 		
 		// Sounds
 		if(collisionLayer == Layers.Traffic){
@@ -776,10 +776,10 @@ public class Motorcycle : MonoBehaviour {
 		// Play a yell sound
 		yield return new WaitForSeconds(Random.Range(0.15f, 0.25f));
 		
-		CharacterVO charVO = SingletonScript<VOManager>.i.VOForCharacter(this.characterID);
+		CharacterVO charVO = VOManager.i.VOForCharacter(this.characterID);
 		if(charVO){
 			AudioClip yellClip = charVO.yellingClips[Random.Range(0, charVO.yellingClips.Length)];
-			SingletonScript<AudioManager>.i.PlayClip(yellClip, transform.position, 1.0f, Time.timeScale);
+			AudioManager.i.PlayClip(yellClip, transform.position, 1.0f, Time.timeScale);
 		}
 	}
 	
@@ -824,7 +824,7 @@ public class Motorcycle : MonoBehaviour {
 	
 	IEnumerator DistanceTraveledHelper(){
 		// Wait until game starts
-		while(!SingletonScript<GameManager>.i.GameActive){
+		while(!GameManager.i.GameActive){
 			yield return null;	
 		}
 		
@@ -841,10 +841,10 @@ public class Motorcycle : MonoBehaviour {
 			lastPosition = transform.position.z;
 			
 			if(distanceCounter >= 1.0f){
-				SingletonScript<MissionManager>.i.LogEvent("DISTANCE_TRAVELED", (int)distanceTraveled);
+				MissionManager.i.LogEvent("DISTANCE_TRAVELED", (int)distanceTraveled);
 
 				if(score == 0){
-					SingletonScript<MissionManager>.i.LogEvent("DISTANCE_NO_SCORE", (int)distanceTraveled);	
+					MissionManager.i.LogEvent("DISTANCE_NO_SCORE", (int)distanceTraveled);	
 				}
 				
 				distanceCounter = 0.0f;
@@ -856,7 +856,7 @@ public class Motorcycle : MonoBehaviour {
 	
 	IEnumerator AliveHelper(){
 		// Wait until game starts
-		while(!SingletonScript<GameManager>.i.GameActive){
+		while(!GameManager.i.GameActive){
 			yield return null;	
 		}
 		
@@ -874,7 +874,7 @@ public class Motorcycle : MonoBehaviour {
 			}
 			
 			aliveTime += 1.0f;
-			SingletonScript<MissionManager>.i.LogEvent("ALIVE_TIME", (int)aliveTime);		
+			MissionManager.i.LogEvent("ALIVE_TIME", (int)aliveTime);		
 		}
 	}
 	
@@ -965,8 +965,8 @@ public class Motorcycle : MonoBehaviour {
 		}
 		
 		// Remove VO for character
-		if(SingletonScript<CharacterManager>.Exists() && SingletonScript<CharacterManager>.i.SelectedCharacterID != characterID){
-			SingletonScript<VOManager>.i.RemoveCharacterVO(characterID);
+		if(CharacterManager.Exists() && CharacterManager.i.SelectedCharacterID != characterID){
+			VOManager.i.RemoveCharacterVO(characterID);
 		}
 		
 		// Destroy self!!!

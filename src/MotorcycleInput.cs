@@ -12,11 +12,11 @@ public class MotorcycleInput : MonoBehaviour {
 	/// </summary>
 	void Update () {
 		
-		if ( !SingletonScript<GameManager>.i.GameActive )
+		if ( !GameManager.i.GameActive )
 		{ return; }
 		
-		GameType gameType = SingletonScript<GameManager>.i.GameType;
-		GameState gameState = SingletonScript<GameManager>.i.GameState;
+		GameType gameType = GameManager.i.GameType;
+		GameState gameState = GameManager.i.GameState;
 		switch(gameType)
 		{
 		case(GameType.Arcade):
@@ -29,12 +29,12 @@ public class MotorcycleInput : MonoBehaviour {
 				// A tap on the left half, below the top 20 % of the screen, or Q or pad button 0
 				// taunts; the top strip is left for other UI.
 				if (Inputx.InputDown() && Inputx.InputPosition().x < Screen.width * 0.5f && Inputx.InputPosition().y < Screen.height * .8f || 
-					Input.GetKey(KeyCode.Q) || JoypadManager.ButtonDown(0) || SingletonScript<Controller>.i.GetButton("A")  || SingletonScript<Controller>.i.GetButton("X")
+					Input.GetKey(KeyCode.Q) || JoypadManager.ButtonDown(0) || Controller.i.GetButton("A")  || Controller.i.GetButton("X")
 				)
 					{
 						int rndval = UnityEngine.Random.Range(0, 3);
 						 
-						if (SingletonScript<GameCamera>.i.CameraType == CameraType.Third) 
+						if (GameCamera.i.CameraType == CameraType.Third) 
 							rndval = 1;
 						
 						motorcycle.Taunt(rndval);
@@ -42,7 +42,7 @@ public class MotorcycleInput : MonoBehaviour {
 				
 				// Right half tap or E, Space or pad button 1 boosts.
 				if (Inputx.InputDown() && Inputx.InputPosition().x > Screen.width * 0.5f && Inputx.InputPosition().y < Screen.height * 0.8f || 
-						Input.GetKey(KeyCode.E) || Input.GetKey(KeyCode.Space) || JoypadManager.ButtonDown(1) || SingletonScript<Controller>.i.GetButton("B")  || SingletonScript<Controller>.i.GetButton("A")
+						Input.GetKey(KeyCode.E) || Input.GetKey(KeyCode.Space) || JoypadManager.ButtonDown(1) || Controller.i.GetButton("B")  || Controller.i.GetButton("A")
 					)
 				{
 					motorcycle.isBoosting = true;
@@ -56,14 +56,14 @@ public class MotorcycleInput : MonoBehaviour {
 			motorcycle.isBraking = false;
 			motorcycle.isAccelerating = false;
 			if (Inputx.InputDown() && Inputx.InputPosition().x < Screen.width * 0.5f && Inputx.InputPosition().y < Screen.height * 0.8f || 
-					Input.GetKey(KeyCode.Q) || SingletonScript<Controller>.i.GetButton("A")  || JoypadManager.ButtonDown(0) || SingletonScript<Controller>.i.GetButton("X")
+					Input.GetKey(KeyCode.Q) || Controller.i.GetButton("A")  || JoypadManager.ButtonDown(0) || Controller.i.GetButton("X")
 					)
 				{
 					motorcycle.isBraking = true;
 				}
 				
 				if (Inputx.InputDown() && Inputx.InputPosition().x > Screen.width * 0.5f && Inputx.InputPosition().y < Screen.height * 0.8f || 
-						Input.GetKey(KeyCode.E) || SingletonScript<Controller>.i.GetButton("B")  || JoypadManager.ButtonDown(1) || SingletonScript<Controller>.i.GetButton("A")
+						Input.GetKey(KeyCode.E) || Controller.i.GetButton("B")  || JoypadManager.ButtonDown(1) || Controller.i.GetButton("A")
 				){
 					motorcycle.isAccelerating = true;
 				}

@@ -154,7 +154,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		
 			if(Application.isEditor) {
 				connected = true;
-				SingletonScript<TitleManager>.i.gameObject.SendMessage("MultiplayerGameStart");
+				TitleManager.i.gameObject.SendMessage("MultiplayerGameStart");
 			}
 			
 			
@@ -164,7 +164,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	
 	#region playservice event responders
 	public static void ReceivePacket(byte[] packet) {
-		if(!SingletonScript<MultiplayerManager>.i.connected) {
+		if(!MultiplayerManager.i.connected) {
 			return;
 		}
 		ByteStream bs = new ByteStream(packet);
@@ -172,46 +172,46 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		bs.Deserialize(ref pType);
 		switch((PacketType)pType) {
 			case PacketType.DISCONNECT:
-				SingletonScript<MultiplayerManager>.i.OpponentDisconnect(DisconnectReason.OpponentLeft);
+				MultiplayerManager.i.OpponentDisconnect(DisconnectReason.OpponentLeft);
 				break;
 			case PacketType.OPPONENT_READY:
-				SingletonScript<MultiplayerManager>.i.OpponentReadyMessage(bs);
+				MultiplayerManager.i.OpponentReadyMessage(bs);
 				break;
 			case PacketType.OPPONENT_READY_ACK:
-				SingletonScript<MultiplayerManager>.i.OpponentReadyAckMessage(bs);
+				MultiplayerManager.i.OpponentReadyAckMessage(bs);
 				break;
 			case PacketType.MATCH_START_TIME:
-				SingletonScript<MultiplayerManager>.i.MatchStartTime(bs);
+				MultiplayerManager.i.MatchStartTime(bs);
 				break;
 			case PacketType.TIME_REQUEST:
-				SingletonScript<NetworkTime>.i.recieveTimeRequest(bs);
+				NetworkTime.i.recieveTimeRequest(bs);
 				break;
 			case PacketType.CLOCK_SYNC:
-				SingletonScript<NetworkTime>.i.clockSyncComplete();
+				NetworkTime.i.clockSyncComplete();
 				break;
 			case PacketType.OPPONENT_IN_GAME:
-				SingletonScript<MultiplayerManager>.i.OpponentStartedGame();
+				MultiplayerManager.i.OpponentStartedGame();
 				break;
 			case PacketType.PRE_SPAWN_OBJECTS:
-				SingletonScript<MultiplayerManager>.i.PreSpawnObjects(bs);
+				MultiplayerManager.i.PreSpawnObjects(bs);
 				break;
 			case PacketType.INCREASE_SPEED:
-				SingletonScript<MultiplayerManager>.i.IncreaseSpeed(bs);
+				MultiplayerManager.i.IncreaseSpeed(bs);
 				break;
 			case PacketType.MOTORCYCLE_UPDATE:
-				SingletonScript<MultiplayerManager>.i.MotorcycleUpdate(bs);
+				MultiplayerManager.i.MotorcycleUpdate(bs);
 				break;
 			case PacketType.SPAWN_OBJECT:
-				SingletonScript<MultiplayerManager>.i.SpawnObject(bs);
+				MultiplayerManager.i.SpawnObject(bs);
 				break;
 			case PacketType.SCORE:
-				SingletonScript<MultiplayerManager>.i.Score(bs);
+				MultiplayerManager.i.Score(bs);
 				break;
 			case PacketType.CRASH:
-				SingletonScript<MultiplayerManager>.i.Crash(bs);
+				MultiplayerManager.i.Crash(bs);
 				break;
 			case PacketType.OPPONENT_WANTS_REMATCH:
-				SingletonScript<MultiplayerManager>.i.OpponentWantsRematch();
+				MultiplayerManager.i.OpponentWantsRematch();
 				break;
 		}
 	}
@@ -255,8 +255,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	#region handshake coroutines
 	private void HandleAlertButtonClickedEvent(string buttonName) {
 		if(buttonName == "Okay") {
-			if(FindObjectOfType(typeof(TitleManager)) != null && SingletonScript<TitleManager>.i.SelectingGameType) {
-				SingletonScript<TitleManager>.i.ReturnToMainMenu(2.0f);
+			if(FindObjectOfType(typeof(TitleManager)) != null && TitleManager.i.SelectingGameType) {
+				TitleManager.i.ReturnToMainMenu(2.0f);
 			}
 		}
 	}
@@ -269,7 +269,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		Application.LoadLevel("Title");
 		Debug.Log("loading title");
 		yield return new WaitForSeconds(3.0f);
-		while(!SingletonScript<TitleManager>.Exists() || !SingletonScript<CharacterManager>.Exists()) {
+		while(!TitleManager.Exists() || !CharacterManager.Exists()) {
 			yield return null;
 		}
 		this.settingUpScene = false;
@@ -288,10 +288,10 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 				ByteStream bs = new ByteStream();
 				bs.Serialize((int)PacketType.OPPONENT_READY);
 				bs.Serialize(this.handshakeSeed);
-				bs.Serialize(SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacterID));
-				bs.Serialize(SingletonScript<CharacterManager>.i.SelectedCharacterID);
-				bs.Serialize(SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacterID));
-				bs.Serialize(SingletonScript<HighwayManager>.i.CurrentHighway);
+				bs.Serialize(CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacterID));
+				bs.Serialize(CharacterManager.i.SelectedCharacterID);
+				bs.Serialize(CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacterID));
+				bs.Serialize(HighwayManager.i.CurrentHighway);
 				SendPacket(bs.Bytes, true);
 			}
 			timer += 0.2f;
@@ -314,7 +314,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		}
 		Debug.Log(">>>>>>>>> Handshake complete");
 		
-		SingletonScript<TitleManager>.i.gameObject.SendMessage("MultiplayerGameStart");
+		TitleManager.i.gameObject.SendMessage("MultiplayerGameStart");
 		
 		yield return null;
 	}
@@ -345,7 +345,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		}
 
 		if(!this.isServer) {
-			SingletonScript<HighwayManager>.i.SetHighway(this.opponentEnvironment);
+			HighwayManager.i.SetHighway(this.opponentEnvironment);
 		}
 
 		
@@ -430,11 +430,11 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		packet.Deserialize(ref accelerating);
 		packet.Deserialize(ref leanRot);
 		
-		if(SingletonScript<GameManager>.i.GameActive && SingletonScript<GameManager>.i.Opponent != null && timestamp > lastMotorcycleUpdateTime) {
-			Motorcycle moto = SingletonScript<GameManager>.i.Opponent;
+		if(GameManager.i.GameActive && GameManager.i.Opponent != null && timestamp > lastMotorcycleUpdateTime) {
+			Motorcycle moto = GameManager.i.Opponent;
 			Vector3 position = moto.transform.position;
 			position.x = xpos;
-			if(SingletonScript<MultiplayerManager>.i.isServer) {
+			if(MultiplayerManager.i.isServer) {
 				position.z = zpos;
 			}
 			moto.rigidbody.MoveRotation(rotation);
@@ -456,7 +456,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		Debugx.Log("opponent in game");
 		
 		// Answered once, so the two copies do not echo the message back and forth.
-		if(!alreadyInGame && SingletonScript<GameManager>.Exists() && SingletonScript<GameManager>.i.Player != null) {
+		if(!alreadyInGame && GameManager.Exists() && GameManager.i.Player != null) {
 			//also send
 			ByteStream bs = new ByteStream();
 			bs.Serialize((int)PacketType.OPPONENT_IN_GAME);
@@ -467,31 +467,31 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		List<int> carIndexes = new List<int>();
 		List<int> hazardIndexes = new List<int>();
 		List<int> roadblockIndexes = new List<int>();
-		for(int i=0; i<SingletonScript<HighwayGameManager>.i.CarPoolCount; i++) {
+		for(int i=0; i<HighwayGameManager.i.CarPoolCount; i++) {
 			int index = 0;
 			packet.Deserialize(ref index);
 			Debug.Log(index);
 			carIndexes.Add(index);
 		}
-		for(int i=0; i<SingletonScript<HighwayGameManager>.i.HazardPoolCount; i++) {
+		for(int i=0; i<HighwayGameManager.i.HazardPoolCount; i++) {
 			int index = 0;
 			packet.Deserialize(ref index);
 			Debug.Log(index);
 			hazardIndexes.Add(index);
 		}
-		for(int i=0; i<SingletonScript<HighwayGameManager>.i.RoadBlockPoolCount; i++) {
+		for(int i=0; i<HighwayGameManager.i.RoadBlockPoolCount; i++) {
 			int index = 0;
 			packet.Deserialize(ref index);
 			Debug.Log(index);
 			roadblockIndexes.Add(index);
 		}
 		Debug.Log("got message to prespawn objects");
-		SingletonScript<HighwayGameManager>.i.PreSpawnObjects(carIndexes, hazardIndexes, roadblockIndexes);
+		HighwayGameManager.i.PreSpawnObjects(carIndexes, hazardIndexes, roadblockIndexes);
 	}
 	public void IncreaseSpeed(ByteStream packet) {
 		float speed = 0.0f;
 		packet.Deserialize(ref speed);
-		SingletonScript<GameManager>.i.SetMultiplayerSpeed(speed);
+		GameManager.i.SetMultiplayerSpeed(speed);
 	}
 	public void SpawnObject(ByteStream packet) {
 		int poolIndex = 0;
@@ -511,11 +511,11 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		packet.Deserialize(ref time);
 		
 		
-		SingletonScript<HighwayGameManager>.i.SpawnObjectAtTime(poolIndex, size, lane, x, dist, speed, time, true);
+		HighwayGameManager.i.SpawnObjectAtTime(poolIndex, size, lane, x, dist, speed, time, true);
 		
 	}
 	public void Score(ByteStream packet) {
-		SingletonScript<GameManager>.i.Score(SingletonScript<GameManager>.i.Opponent, -1.0f);
+		GameManager.i.Score(GameManager.i.Opponent, -1.0f);
 		Debug.Log(">>>>>>>>> Other player scored");
 	}
 	public void EndMatch(MatchEnd endReason, Motorcycle winner) {
@@ -525,13 +525,13 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		
 		if(endReason == MatchEnd.HighScore || endReason == MatchEnd.PlayerLeft
 			) {
-			if(winner == SingletonScript<GameManager>.i.Player) {
+			if(winner == GameManager.i.Player) {
 				this.winnersName = this.Alias();
 			} else {
 				this.winnersName = opponentName;
 			}
 		} else if(endReason == MatchEnd.Crash) {
-			if(winner == SingletonScript<GameManager>.i.Player) {
+			if(winner == GameManager.i.Player) {
 				this.winnersName = opponentName;
 			} else {
 				this.winnersName = this.Alias();
@@ -545,8 +545,8 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 			return;
 		}
 		packet.Deserialize(ref this.endGameReason);
-		SingletonScript<GameManager>.i.Opponent.Crash(-1);
-		EndMatch(MatchEnd.Crash, SingletonScript<GameManager>.i.Opponent);
+		GameManager.i.Opponent.Crash(-1);
+		EndMatch(MatchEnd.Crash, GameManager.i.Opponent);
 		
 		Debug.Log(">>>>>>>>> Other player crashed");
 	}
@@ -592,7 +592,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		}
 		Debug.Log("waiting for rematch2");
 		this.matchActive = true;
-		SingletonScript<GameManager>.i.Rematch();
+		GameManager.i.Rematch();
 		this.opponentWantsRematch = false;
 	}
 	
@@ -613,10 +613,10 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		if(!this.connected) {
 			return;
 		}
-		if(this.matchActive && SingletonScript<GameManager>.i.GameActive) {
+		if(this.matchActive && GameManager.i.GameActive) {
 			this.endGameReason = "opponent disconnected";
-			EndMatch(MatchEnd.PlayerLeft, SingletonScript<GameManager>.i.Player);
-			SingletonScript<GameManager>.i.EndGame(EndGameType.OpponentQuit);
+			EndMatch(MatchEnd.PlayerLeft, GameManager.i.Player);
+			GameManager.i.EndGame(EndGameType.OpponentQuit);
 		}
 		this.connected = false;
 		this.matchReady = false;
@@ -637,7 +637,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 			}
 			
 			
-			SingletonScript<TitleManager>.i.ReturnToMainMenu(2.0f);
+			TitleManager.i.ReturnToMainMenu(2.0f);
 			
 		}
 		
@@ -652,14 +652,14 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	//this is for the match results screen
 	public Motorcycle WinnerMotorcycle() {
 		if(winnersName == Alias()) {
-			return SingletonScript<CharacterManager>.i.PlayerMotorcyclePrefab();
+			return CharacterManager.i.PlayerMotorcyclePrefab();
 		}
-		return SingletonScript<CharacterManager>.i.OpponentMotorcyclePrefab();
+		return CharacterManager.i.OpponentMotorcyclePrefab();
 	}
 	
 	public int WinnerCharacterID() {
 		if(winnersName == Alias()) {
-			return SingletonScript<CharacterManager>.i.SelectedCharacterID;
+			return CharacterManager.i.SelectedCharacterID;
 		}
 		return this.OpponentCharacterID;
 	}

@@ -15,10 +15,10 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 	
 	public static int usedClockDelta = 0;
 	public static void SyncWithPeer() {
-		SingletonScript<NetworkTime>.i.StartCoroutine("SyncWithPeerHelper");
+		NetworkTime.i.StartCoroutine("SyncWithPeerHelper");
 	}
 	public static void Reset() {
-		SingletonScript<NetworkTime>.i.ResetLocal();
+		NetworkTime.i.ResetLocal();
 	}
 	public void ResetLocal() {
 		sentTimesCount = 0;
@@ -121,7 +121,7 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 		float time = 0.0f;
 		packet.Deserialize(ref iter);
 		packet.Deserialize(ref time);
-		if(SingletonScript<MultiplayerManager>.i.isServer) {
+		if(MultiplayerManager.i.isServer) {
 			recievedTimesCount++;
 			ByteStream packet_ = new ByteStream();
 			packet_.Serialize((int)PacketType.TIME_REQUEST);

@@ -235,7 +235,7 @@ public class PackManager : SingletonScript<PackManager> {
 			
 			purchaseCrumb.Play();
 			
-			SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
+			VOManager.i.Play(VOManager.Type.CloseCall);
 		}
 		else
 		{

@@ -63,7 +63,7 @@ public class PoliceCar : Car
 		
 		PlaySirens();
 		
-		SingletonScript<HighwayGameManager>.i.EmergencyVehicleIncoming();
+		HighwayGameManager.i.EmergencyVehicleIncoming();
 		
 		while(true)
 		{
@@ -86,7 +86,7 @@ public class PoliceCar : Car
 			
 			Turn(turnSpeed);
 			
-			float distanceToNextRoadBlock = SingletonScript<HighwayGameManager>.i.DistanceToNextRoadBlock(transform.position.z);
+			float distanceToNextRoadBlock = HighwayGameManager.i.DistanceToNextRoadBlock(transform.position.z);
 			// Slows down within 100 units before the next roadblock.
 			if ( distanceToNextRoadBlock > 0 && distanceToNextRoadBlock < 100 ) {
 				Decelerate(); }
@@ -146,7 +146,7 @@ public class PoliceCar : Car
 		}
 		
 		float playerZ = player.transform.position.z;
-		if ( SingletonScript<GameManager>.i.GameState == GameState.Crashing && player.RiderRagdoll != null ) {
+		if ( GameManager.i.GameState == GameState.Crashing && player.RiderRagdoll != null ) {
 			playerZ = player.RiderRagdoll.body.transform.position.z;
 		}
 
@@ -200,7 +200,7 @@ public class PoliceCar : Car
 	protected override void Hide()
 	{
 		// Clears the pursuit flag so it does not stay set after this car goes.
-		SingletonScript<HighwayGameManager>.i.inPursuit = false;
+		HighwayGameManager.i.inPursuit = false;
 		
 		base.Hide();
 		
@@ -219,7 +219,7 @@ public class PoliceCar : Car
 		// tumble.
 		rigidbody.AddTorque(transform.right * torqueValues[Random.Range(0, torqueValues.Length)]);
 
-		SingletonScript<HighwayGameManager>.i.inPursuit = false;
+		HighwayGameManager.i.inPursuit = false;
 	}
 	
 	void SetColliderMaterial(Transform trans, PhysicMaterial mat)

@@ -41,15 +41,15 @@ public class Ragdoll : MonoBehaviour
 
 		// The crash is the first hit, as hard as the speed shown when the bike went down: 30 mph
 		// breaks little, 175 mph is as bad as it gets.
-		foreach (Motorcycle motorcycle in SingletonScript<GameManager>.i.Motorcycles)
+		foreach (Motorcycle motorcycle in GameManager.i.Motorcycles)
 		{
 			if (motorcycle.RiderRagdoll == this && joints.Length > 0)
 				Hit(joints[Random.Range(0, joints.Length)], Mathf.InverseLerp(30f, 175f, motorcycle.VisibleSpeed()));
 		}
 
-		SingletonScript<MissionManager>.i.LogEvent("OBJECT_CRASH", 1, true);
-		if (SingletonScript<GameManager>.i.CloseCallsScore == 0)
-			SingletonScript<MissionManager>.i.LogEvent("CRASH_NO_SCORE", 1, true);
+		MissionManager.i.LogEvent("OBJECT_CRASH", 1, true);
+		if (GameManager.i.CloseCallsScore == 0)
+			MissionManager.i.LogEvent("CRASH_NO_SCORE", 1, true);
 	}
 
 	public List<string> BrokenBoneNames()
@@ -110,7 +110,7 @@ public class Ragdoll : MonoBehaviour
 		int cost = Mathf.RoundToInt(joint.cost * Mathf.Lerp(1f, 2f, severity) * Random.Range(0.9f, 1.1f) / 10f) * 10;
 		brokenBoneNames.Add(joint.BoneName + " $" + cost.ToString("n0"));
 		brokenBoneJoints.Add(joint);
-		SingletonScript<GameManager>.i.IncreaseBill(cost);
-		SingletonScript<MissionManager>.i.LogEvent("MEDICAL_BILL", cost, true);
+		GameManager.i.IncreaseBill(cost);
+		MissionManager.i.LogEvent("MEDICAL_BILL", cost, true);
 	}
 }

@@ -18,11 +18,11 @@ public class RoadBlock : Hazard
 	// Runs only while shown, as Hazard disables the component when it is hidden.
 	void LateUpdate()
 	{
-		Motorcycle player = SingletonScript<GameManager>.i.Player;
+		Motorcycle player = GameManager.i.Player;
 		if (passed || player == null || !player.IsAlive() || player.transform.position.z < transform.position.z)
 			return;
 
 		passed = true;
-		SingletonScript<MissionManager>.i.LogEvent("PASS_ROADBLOCK", 1, true);
+		MissionManager.i.LogEvent("PASS_ROADBLOCK", 1, true);
 	}
 }

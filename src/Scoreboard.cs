@@ -39,9 +39,9 @@ public class Scoreboard : UIScreen {
 		distanceText.text = distanceTraveled.ToString("n0") + " mi";
 		accidentsText.text = accidents.ToString("n0");
 
-		string id = (SingletonScript<GameManager>.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";
+		string id = (GameManager.i.GameType == GameType.Arcade) ? "CLOSE_CALLS" : "CLOSE_CALLS_FUGITIVE";
 		List<LocalScore> scores;
-		if (SingletonScript<LocalHighScoreManager>.i.LocalScoresDict.TryGetValue(id, out scores) && scores.Count > 0)
+		if (LocalHighScoreManager.i.LocalScoresDict.TryGetValue(id, out scores) && scores.Count > 0)
 			bestText.text = "Best: " + scores[0].score.ToString("n0");
 	}
 }

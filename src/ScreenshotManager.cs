@@ -27,7 +27,7 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 
 	void Start()
 	{
-		if (SingletonScript<GameManager>.i.MultiplayerGame)
+		if (GameManager.i.MultiplayerGame)
 		{
 			Destroy(gameObject);
 			return;
@@ -68,7 +68,7 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 	{
 		yield return new WaitForSeconds(timeUntilScreenshot);
 
-		if (!SingletonScript<GameManager>.i.GameActive)
+		if (!GameManager.i.GameActive)
 			yield break;
 
 		TakeScreenshot(true);
@@ -118,7 +118,7 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 	{
 		// Pixels are read now, but Apply uploads them to the GPU only once the run has ended,
 		// which is when the results screen shows them.
-		while (SingletonScript<GameManager>.i.GameActive)
+		while (GameManager.i.GameActive)
 		{
 			yield return null;
 		}
@@ -145,7 +145,7 @@ public class ScreenshotManager : SingletonScript<ScreenshotManager>
 
 		path = Application.persistentDataPath + "/crashphoto " + System.DateTime.Now.ToString ("d", format) + ".png";
 		File.WriteAllBytes(path, bytes);
-		SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
+		VOManager.i.Play(VOManager.Type.CloseCall);
 
 		GameObject.Find ("Save Photo Button").SetActive(false);
 	}

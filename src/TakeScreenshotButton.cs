@@ -11,7 +11,7 @@ public class TakeScreenshotButton : MonoBehaviour {
 	}
 	
 	void TakeScreenshot(){
-		SingletonScript<ScreenshotManager>.i.TakeScreenshot(false);
+		ScreenshotManager.i.TakeScreenshot(false);
 		// The button is hidden right after the capture request, so it can only be pressed again
 		// once something else shows it.
 		button.Hide(true);
@@ -19,12 +19,12 @@ public class TakeScreenshotButton : MonoBehaviour {
 		// Every value is sent as a string, and the rider id is both the selected rider and the key
 		// for the skin lookups.
 		Dictionary<string, string> eventTracking = new Dictionary<string, string>();
-		eventTracking["Gas Caps"] = SingletonScript<CharacterManager>.i.GasCaps.ToString();
+		eventTracking["Gas Caps"] = CharacterManager.i.GasCaps.ToString();
 		eventTracking["Unclaimed SessionM Achievements"] = SessionMManager.UnclaimedSessionCount().ToString();
-		eventTracking["Player Skin"] = SingletonScript<CharacterManager>.i.GetBodyIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-		eventTracking["Bike Skin"] = SingletonScript<CharacterManager>.i.GetBikeIndex(SingletonScript<CharacterManager>.i.SelectedCharacter.id).ToString();
-		eventTracking["Boosts"] = SingletonScript<BoostManager>.i.Boosts.ToString();
-		eventTracking["Selected Rider"] = SingletonScript<CharacterManager>.i.SelectedCharacter.id.ToString();
+		eventTracking["Player Skin"] = CharacterManager.i.GetBodyIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+		eventTracking["Bike Skin"] = CharacterManager.i.GetBikeIndex(CharacterManager.i.SelectedCharacter.id).ToString();
+		eventTracking["Boosts"] = BoostManager.i.Boosts.ToString();
+		eventTracking["Selected Rider"] = CharacterManager.i.SelectedCharacter.id.ToString();
 		
 		Analytics.TrackEvent("Take Picture Pressed", eventTracking);
 	}

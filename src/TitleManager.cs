@@ -598,7 +598,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		CameraUtilities.PanCamera(cameraTransform, mainTransform, 2.4f, false);
 		CameraUtilities.ZoomCamera(38, CameraUtilities.defaultFOV, 2.4f);
 
-		SingletonScript<VOManager>.i.Play(VOManager.Type.CloseCall);
+		VOManager.i.Play(VOManager.Type.CloseCall);
 
 		if (!MusicManager.i.Muted)
 		{

@@ -42,7 +42,7 @@ public class UIScroller : MonoBehaviour
 		startPos = mainObject.transform.localPosition;
 		
 		uiCamera = (GameObject.FindWithTag("UICamera") as GameObject).camera;
-		inputBlocker = SingletonScript<GameCamera>.i.inputBlocker;
+		inputBlocker = GameCamera.i.inputBlocker;
 		
 		dragRecognizer = gameObject.AddComponent<DragRecognizer>();
 		dragRecognizer.enabled = false;
