@@ -134,9 +134,9 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		this.connected = true;
 		this.matchActive = false;
 		
-		base.StopCoroutine("WaitForMatchConnect");
-		base.StopCoroutine("BeginMatchHelper");
-		base.StopCoroutine("WaitForRematch");
+		StopCoroutine("WaitForMatchConnect");
+		StopCoroutine("BeginMatchHelper");
+		StopCoroutine("WaitForRematch");
 		
 		this.packetQueue.Clear();
 		Debug.Log("reseting multiplayer");
@@ -228,14 +228,14 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	
 	private void HandleonJoinedRoomEvent(GPGRoom room, GPGRoomUpdateStatus status) {
 		Debug.Log("on room joined");
-		base.StartCoroutine("SetupMatch");
+		StartCoroutine("SetupMatch");
 	}
 	private void HandleonConnectedToRoomEvent() {
 		Debug.Log(" on room connected");
 	}
 	private void HandleonRoomConnectedEvent(GPGRoom room, GPGRoomUpdateStatus status) {
 		Debug.Log("on room connected");
-		base.StartCoroutine("WaitForMatchConnect");
+		StartCoroutine("WaitForMatchConnect");
 	}
 	private void HandleonRoomCreatedEvent(GPGRoom room, GPGRoomUpdateStatus status) {
 		Debug.Log("on room created");
@@ -276,7 +276,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	}
 	
 	public void ManualConnect() {
-		base.StartCoroutine("WaitForMatchConnect");
+		StartCoroutine("WaitForMatchConnect");
 	}
 	
 	private IEnumerator WaitForMatchConnect() {
@@ -361,7 +361,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 	}
 	
 	public void BeginMatch() {
-		base.StartCoroutine("BeginMatchHelper");
+		StartCoroutine("BeginMatchHelper");
 		
 	}
 	
@@ -570,7 +570,7 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		Debug.Log(">>>>>>>>>>> Player Wants Rematch");
 		this.Reset();
 		this.lastMotorcycleUpdateTime = 0.0f;
-		base.StartCoroutine("WaitForRematch");
+		StartCoroutine("WaitForRematch");
 	}
 	
 	IEnumerator WaitForRematch() {
@@ -624,9 +624,9 @@ public class MultiplayerManager : SingletonScript<MultiplayerManager> {
 		
 		Debug.Log("opponent disconnected");
 		
-		base.StopCoroutine("WaitForMatchConnect");
-		base.StopCoroutine("BeginMatchHelper");
-		base.StopCoroutine("WaitForRematch");
+		StopCoroutine("WaitForMatchConnect");
+		StopCoroutine("BeginMatchHelper");
+		StopCoroutine("WaitForRematch");
 		
 		if(FindObjectOfType(typeof(TitleManager)) != null) {
 			

@@ -433,8 +433,8 @@ public class Store : SingletonScript<Store> {
                 d.bodyText.GetComponent<TextMeshWrapper>().lineLength = 28;
                 d.bodyText.GetComponent<TextMeshWrapper>().WrapText();
                 d.bodyText.characterSize = 0.35f;
-                d.SetEvent("Button 1", base.gameObject, "BuyCharacterDialogEvent"); 
-                d.SetEvent("Cancel Button", base.gameObject, "CloseDialogEvent");
+                d.SetEvent("Button 1", gameObject, "BuyCharacterDialogEvent"); 
+                d.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
             } else {
                 // Passes 0 because the "characters" message does not show an amount.
                 ShowNotEnoughGasCapsDialog("characters", 0);
@@ -457,11 +457,11 @@ public class Store : SingletonScript<Store> {
         // Only 10 and 100 get a confirm handler. Any other count would give a dialog whose first
         // button has no event.
         if(boostCount == 10) {
-            d.SetEvent("Button 1", base.gameObject, "Buy10BoostsDialogEvent");
+            d.SetEvent("Button 1", gameObject, "Buy10BoostsDialogEvent");
         } else if(boostCount == 100) {
-            d.SetEvent("Button 1", base.gameObject, "Buy100BoostsDialogEvent");
+            d.SetEvent("Button 1", gameObject, "Buy100BoostsDialogEvent");
         }
-        d.SetEvent("Cancel Button", base.gameObject, "CloseDialogEvent");
+        d.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
     }
     
     // shows the buy gas caps dialog box
@@ -480,11 +480,11 @@ public class Store : SingletonScript<Store> {
         dialog.buttonText[1].text = "10,000 Caps for " + pack10k.FormattedPrice;
         dialog.buttonText[2].text = "100,000 Caps for " + pack100k.FormattedPrice;
         dialog.buttonText[3].text = "No Thanks";
-        dialog.SetEvent("Button 1", base.gameObject, "PurchaseGasCaps1k");
-        dialog.SetEvent("Button 2", base.gameObject, "PurchaseGasCaps10k");
-        dialog.SetEvent("Button 3", base.gameObject, "PurchaseGasCaps100k");
-        dialog.SetEvent("Offers Button", base.gameObject, "FreeGasCapsEvent");
-        dialog.SetEvent("Cancel Button", base.gameObject, "CloseDialogEvent");
+        dialog.SetEvent("Button 1", gameObject, "PurchaseGasCaps1k");
+        dialog.SetEvent("Button 2", gameObject, "PurchaseGasCaps10k");
+        dialog.SetEvent("Button 3", gameObject, "PurchaseGasCaps100k");
+        dialog.SetEvent("Offers Button", gameObject, "FreeGasCapsEvent");
+        dialog.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
         
         // send analytics
         Dictionary<string, string> analyticsDict = new Dictionary<string, string>();
@@ -511,16 +511,16 @@ public class Store : SingletonScript<Store> {
             d.bodyText.GetComponent<TextMeshWrapper>().WrapText();
             d.bodyText.characterSize = 0.4f;
             // add gas caps give event
-            d.SetEvent("Button 1", base.gameObject, "ShowGasCapsEvent");
-            d.SetEvent("Cancel Button", base.gameObject, "CloseDialogEvent");
+            d.SetEvent("Button 1", gameObject, "ShowGasCapsEvent");
+            d.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
         } else if(objectKind == "boosts") {
             Dialog d = DialogManager.ShowTwoButtonDialog("Not Enough Gas Caps", "Sorry, you don't have the " + shortGasCaps.ToString("n0") + " gas caps for these boosts!", "Get Gas Caps", "Okay");
             d.bodyText.GetComponent<TextMeshWrapper>().lineLength = 28;
             d.bodyText.GetComponent<TextMeshWrapper>().WrapText();
             d.bodyText.characterSize = 0.4f;
             // add gas caps give event
-            d.SetEvent("Button 1", base.gameObject, "ShowGasCapsEvent");
-            d.SetEvent("Cancel Button", base.gameObject, "CloseDialogEvent");
+            d.SetEvent("Button 1", gameObject, "ShowGasCapsEvent");
+            d.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
         }
     }
     
