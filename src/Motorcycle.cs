@@ -726,15 +726,15 @@ public class Motorcycle : MonoBehaviour {
 			// Assign a nickname for the crash
 			if(collisionLayer == Layers.Traffic || collisionLayer == Layers.Roadside){
 				string[] crashofs = {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
 			}
 			else if(collisionLayer == Layers.RailMesh){
 				string[] crashofs = {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
 			}
 			else if(collisionLayer == Layers.Construction){
 				string[] crashofs = {"doesn't respect construction equipment", "nailed into some hazards"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[(int)Random.Range(0, crashofs.Length)];
+				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
 			}
 			
 			ByteStream data = new ByteStream();

@@ -86,7 +86,7 @@ public class NetworkTime : SingletonScript<NetworkTime> {
 		stdDev/=clockSyncIterations;
 		stdDev = Mathf.Sqrt(stdDev);
 		// calculate median
-		int medianIndex = Mathf.FloorToInt(((float)clockSyncIterations) * 0.5f);
+		int medianIndex = Mathf.FloorToInt(clockSyncIterations * 0.5f);
 		float median = timeRequestResults[medianIndex].z;// median is third value in sorted list
 		// new list comprising accepted results
 		List<Vector3> acceptedResults = new List<Vector3>();

@@ -63,7 +63,7 @@ public class SelectHighwayScreen : UIScreen {
     /// 1002; a name ending in anything else throws in Parse.
     /// </summary>
     void IconPressed(UIButton button) {
-        string s = button.name.ToString();
+        string s = button.name;
         int index = System.Int32.Parse(s.Substring(s.Length-1,1))-1;
         int id = 1000 + index;
         

@@ -325,7 +325,7 @@ public class Store : SingletonScript<Store> {
     }
     
     private void IconPressed(UIButton button) {
-        string buttonName = button.name.ToString ();
+        string buttonName = button.name;
         // The icon index comes from the last character of the button's name, read as a 1-based
         // digit: a button named "Icon3" maps to index 2. Only names ending in 1 to 9 work; a
         // non-digit ending throws a FormatException from Int32.Parse.

@@ -66,7 +66,7 @@ public class UIButton : MonoBehaviour
 	/// </summary>
 	IEnumerator HandleInput()
 	{
-		Camera uiCamera = (GameObject.FindWithTag("UICamera") as GameObject).camera;
+		Camera uiCamera = GameObject.FindWithTag("UICamera").camera;
 		
 		GameObject startedOnButton = null;
 
@@ -136,7 +136,7 @@ public class UIButton : MonoBehaviour
 	{
 		if(textures.Length >= 2 && renderer)
 		{
-			renderer.material.mainTexture = textures[1] as Texture;
+			renderer.material.mainTexture = textures[1];
 		}
 		
 		if(colors.Length >= 2)
@@ -150,7 +150,7 @@ public class UIButton : MonoBehaviour
 	{
 		if(textures.Length >= 1 && renderer)
 		{
-			renderer.material.mainTexture = textures[0] as Texture;
+			renderer.material.mainTexture = textures[0];
 		}
 		
 		if(colors.Length >= 1)
@@ -177,11 +177,11 @@ public class UIButton : MonoBehaviour
 		{
 			if(accept == false)
 			{
-				renderer.material.mainTexture = textures[2] as Texture;
+				renderer.material.mainTexture = textures[2];
 			}
 			else
 			{
-				renderer.material.mainTexture = textures[0] as Texture;
+				renderer.material.mainTexture = textures[0];
 			}	
 		}
 		

@@ -42,7 +42,7 @@ public class UIEditableText : MonoBehaviour
 	
 	void Awake()
 	{
-		raycastCamera = (GameObject.FindWithTag("UICamera") as GameObject).camera;
+		raycastCamera = GameObject.FindWithTag("UICamera").camera;
 		
 		textMesh = GetComponent<TextMesh>();
 	}

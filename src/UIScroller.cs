@@ -41,7 +41,7 @@ public class UIScroller : MonoBehaviour
 		// Every scroll range is relative to this position, and Show() returns here.
 		startPos = mainObject.transform.localPosition;
 		
-		uiCamera = (GameObject.FindWithTag("UICamera") as GameObject).camera;
+		uiCamera = GameObject.FindWithTag("UICamera").camera;
 		inputBlocker = GameCamera.i.inputBlocker;
 		
 		dragRecognizer = gameObject.AddComponent<DragRecognizer>();

@@ -212,7 +212,7 @@ public static class Utilityx {
 		T original = g.GetComponent<T>();
 		
 		UnityEngine.Object.Destroy(original);
-		return (T)g.AddComponent<T>();
+		return g.AddComponent<T>();
 	}
 	
 	public static int ActiveChildCount(this Transform t)
