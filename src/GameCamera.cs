@@ -193,12 +193,10 @@ public class GameCamera : SingletonScript<GameCamera>
         return player.firstPersonViewTransform.rotation;
       else if (cameraType == CameraType.Third)
       {
-        Quaternion rotation = player.thirdPersonViewTransform.rotation;
-        return rotation;
+        return player.thirdPersonViewTransform.rotation;
       }
       else if (cameraType == CameraType.Birdseye) {
-        Quaternion rotation = player.birdseyeViewTransform.rotation;
-        return rotation;
+        return player.birdseyeViewTransform.rotation;
       }
     }
     else if (st == CameraState.Crashing && player != null && player.RiderRagdoll != null)

@@ -584,8 +584,7 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
         // Works on a copy so the pool order stays unchanged.
         copyRoadblocksList.RemoveAll(delegate (RoadBlock a) { return a.transform.position.z < zPos; });
         copyRoadblocksList.Sort(delegate(RoadBlock a, RoadBlock b) {
-            Vector3 aPos = a.transform.position;
-            return aPos.z.CompareTo(b.transform.position.z);
+            return a.transform.position.z.CompareTo(b.transform.position.z);
         });
         if (copyRoadblocksList.Count > 0) {
             return copyRoadblocksList[0].transform.position.z - zPos;

@@ -110,10 +110,8 @@ public class HighwaySegment : MonoBehaviour
 	
 	public bool IsCurrent()
 	{
-		bool lanesStopped = true;
-
 		// True while the piece is visible and its spawner active.
-		return visible && spawner.isactive == lanesStopped;
+		return visible && spawner.isactive;
 	}
 	
 	void OnDestroy()

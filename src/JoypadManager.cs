@@ -16,8 +16,7 @@ public class JoypadManager : SingletonScript<JoypadManager> {
 	}
 
 	public static Vector2 AnalogInput(){
-		Vector2 input = Vector2.zero;
-		return input;
+		return Vector2.zero;
 	}
 
     public static bool ButtonDown(int num) {

@@ -134,9 +134,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
         // Friends and the player are ranked together, highest first, and the list is cut to
         // maxCount.
-        List<GPGScore> scores = ScortedScores(friendlyScores, playerScore, true, maxCount);
-
-        return scores;
+        return ScortedScores(friendlyScores, playerScore, true, maxCount);
     }
     public List<GlobalScore> AllScorers2(string leaderboardName, int maxCount)
     {

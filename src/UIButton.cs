@@ -280,8 +280,7 @@ public class UIButton : MonoBehaviour
 		GameObject b = GameObject.Find(name);
 		if(b != null)
 		{
-			UIButton button = b.GetComponent<UIButton>();
-			return button;
+			return b.GetComponent<UIButton>();
 		}
 		
 		return null;

@@ -68,8 +68,7 @@ public class UIScreen : MonoBehaviour
 		GameObject b = GameObject.Find(name);
 		if(b != null)
 		{
-			UIScreen screen = b.GetComponent<UIScreen>();
-			return screen;
+			return b.GetComponent<UIScreen>();
 		}
 		else
 		{

@@ -141,9 +141,7 @@ public static class Utilityx {
 	
 	public static T[] ConvertObjectArray<T>(UnityEngine.Object[] objects) where T: UnityEngine.Object
 	{
-		T[] convertedObjects = Array.ConvertAll<UnityEngine.Object, T> (objects, delegate(UnityEngine.Object o) { return (T)o; });
-		
-		return convertedObjects;
+		return Array.ConvertAll<UnityEngine.Object, T> (objects, delegate(UnityEngine.Object o) { return (T)o; });
 	}
 	
 	public static Transform FindTransform(this Transform trans, string name)
