@@ -369,7 +369,7 @@ public class Motorcycle : MonoBehaviour {
 			return;	
 		}
 		
-		float normalFOV = 60.0f;
+		float normalFOV = CameraUtilities.defaultFOV;
 		float boostFOV = 72.0f;
 		float slowDownFOV = 48.0f;
 		
@@ -911,7 +911,7 @@ public class Motorcycle : MonoBehaviour {
 		
 		slowMo = true;
 		adjustingSpeed = true;
-		CameraUtilities.ZoomCamera(60.0f, 65.0f, 0.4f);
+		CameraUtilities.ZoomCamera(CameraUtilities.defaultFOV, 65.0f, 0.4f);
 		
 		float timer = 0.0f;
 		float length = 0.6f;
@@ -954,7 +954,7 @@ public class Motorcycle : MonoBehaviour {
 		slowMo = false;
 		// Sets timeScale exactly, because the loop ends before reaching Lerp's final value.
 		Time.timeScale = 1.0f;
-		CameraUtilities.ZoomCamera(Camera.main.fieldOfView, 60.0f, 1.0f);
+		CameraUtilities.ZoomCamera(Camera.main.fieldOfView, CameraUtilities.defaultFOV, 1.0f);
 		adjustingSpeed = false;
 	}
 	

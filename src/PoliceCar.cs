@@ -190,7 +190,7 @@ public class PoliceCar : Car
 	void OnCollisionEnter(Collision collision) {
 		int collisionLayer = collision.gameObject.layer;
         // Only collisions on layers 13, 10 and 15 count as a crash, and only while alive.
-        if ( collisionLayer == 13 || collisionLayer == 10 || collisionLayer == 15 ) {
+        if ( collisionLayer == Layers.Roadside || collisionLayer == Layers.Traffic || collisionLayer == Layers.Construction ) {
 			if ( alive ) {
             	Crash(collisionLayer);
 				}

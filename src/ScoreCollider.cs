@@ -39,9 +39,9 @@ public class ScoreCollider : MonoBehaviour {
         int layer = col.gameObject.layer;
         float dist = Mathf.Abs(col.transform.position.x - transform.position.x);
 
-        if (layer == 10) { // car
+        if (layer == Layers.Traffic) { // car
             minCarDistance = Mathf.Min(minCarDistance, dist);
-        } else if (layer == 15) { // vert barrier
+        } else if (layer == Layers.Construction) { // vert barrier
             minConstructionDistance = Mathf.Min(minConstructionDistance, dist);
         }
     }
@@ -55,7 +55,7 @@ public class ScoreCollider : MonoBehaviour {
             return;
         }
 
-        if (layer == 10 || layer == 15) { // car or vert
+        if (layer == Layers.Traffic || layer == Layers.Construction) { // car or vert
 
             // The collider may sit on a child mesh, so walk up the parents until a Scorable is
             // found.
@@ -69,16 +69,16 @@ public class ScoreCollider : MonoBehaviour {
             // Scored stops one vehicle with several colliders from counting once per collider.
             if (scorable == null || scorable.Scored) { return; }
             // Read the gap before the reset below, or the score would always get 100.
-            float accDist = (layer == 10) ? minCarDistance : minConstructionDistance;
-            if (layer == 10) {
+            float accDist = (layer == Layers.Traffic) ? minCarDistance : minConstructionDistance;
+            if (layer == Layers.Traffic) {
                 minCarDistance = 100;
-            } else if (layer == 15) {
+            } else if (layer == Layers.Construction) {
                 minConstructionDistance = 100;
             }
             scorable.Score();
             GameManager.i.Score(player, accDist);
 
-            if (layer == 15) {
+            if (layer == Layers.Construction) {
                 MissionManager.i.LogEvent("CLOSE_CALLS_CONSTRUCTION",1,true);
             }
             MissionManager.i.LogEvent("CLOSE_CALLS",1,true);

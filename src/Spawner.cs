@@ -20,7 +20,7 @@ public class Spawner : MonoBehaviour {
         // elsewhere.
         if (!isactive) return;
         // Only layer 9 triggers it; other traffic passing through is ignored.
-        if (layer != 9) return;
+        if (layer != Layers.Player) return;
         highwaySegment.Highway.SpawnNextSegment();
         isactive = false;
     }
