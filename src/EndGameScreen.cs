@@ -81,13 +81,13 @@ public class EndGameScreen : UIScreen {
 		base.Show();
 		crashPhotoWidget.Show();
 		if (GameManager.i.GameType == GameType.Arcade || GameManager.i.GameType == GameType.Fugitive) {
-			GameObject button = GameObject.Find ("Save Photo Button");
-			GameObject button2 = GameObject.Find ("Tweet Photo Button");
+			GameObject savePhotoButton = GameObject.Find ("Save Photo Button");
+			GameObject tweetPhotoButton = GameObject.Find ("Tweet Photo Button");
 			screenshotRenderer.enabled = true;
-			if (button)
-				button.SetActive (true);
-			if (button2)
-				button2.SetActive (true);
+			if (savePhotoButton)
+				savePhotoButton.SetActive (true);
+			if (tweetPhotoButton)
+				tweetPhotoButton.SetActive (true);
 		        
 		}
 		StartCoroutine(SlideInHelper());

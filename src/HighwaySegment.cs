@@ -63,9 +63,9 @@ public class HighwaySegment : MonoBehaviour
 		
 		// The first sign falls 0 to 150 units past the piece start, then every 300 to 500 units
 		// until the end z; along z only, so this assumes the piece runs toward +z.
-		float signalZ = transform.position.z + Random.Range(0f, 150f);
+		float signZ = transform.position.z + Random.Range(0f, 150f);
 		int previousSignIndex = -1;
-		while(signalZ < end.position.z)
+		while(signZ < end.position.z)
 		{
 			int index = Random.Range(0, roadsideSignPrefabs.Length);
 			// Rerolls to avoid the same sign twice in a row, unless there is a single prefab.
@@ -76,11 +76,11 @@ public class HighwaySegment : MonoBehaviour
 			previousSignIndex = index;
 			
 			GameObject g = Instantiate(roadsideSignPrefabs[index]) as GameObject;
-			g.transform.position = new Vector3(g.transform.position.x, g.transform.position.y + signsYOffset, signalZ);
+			g.transform.position = new Vector3(g.transform.position.x, g.transform.position.y + signsYOffset, signZ);
 
 			g.transform.parent = signsTransform;
 			
-			signalZ += Random.Range(300f,500f);
+			signZ += Random.Range(300f,500f);
 		}
 		
 		if ( overpassSign ) {

@@ -72,23 +72,23 @@ public class LineHUDManager : MonoBehaviour {
 		}
 	}
 
-	IEnumerator LineHelper(int i, float start, float end, float start2, float end2)
+	IEnumerator LineHelper(int i, float startOpacity, float endOpacity, float startOffset, float endOffset)
 	{
 		float timer = 0;
 		float length = 1;
 		
 		while(timer < length)
 		{
-			lineOpacities[i] = Mathfx.Berp(start, end, (timer/length));
-			lineOffsets[i] = Mathfx.Berp(start2, end2, (timer/length));;
+			lineOpacities[i] = Mathfx.Berp(startOpacity, endOpacity, (timer/length));
+			lineOffsets[i] = Mathfx.Berp(startOffset, endOffset, (timer/length));
 			// Steps by fixedDeltaTime each rendered frame, so one "second" is 1/fixedDeltaTime
 			// frames, which is 50 at the default 0.02.
 			timer += Time.fixedDeltaTime;
 			yield return null;
 		}
 		
-		lineOpacities[i] = end;
-		lineOffsets[i] = end2;
+		lineOpacities[i] = endOpacity;
+		lineOffsets[i] = endOffset;
 	}
 
 	void OnGUI()

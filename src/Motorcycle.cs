@@ -543,22 +543,22 @@ public class Motorcycle : MonoBehaviour {
 		}
 		
 		if(GameManager.i.Player == this){
-			string[] avals = {"Close Call!", "Showoff!", "Dangerous!", "Mad Man!", "Perfect!"};
-			Vector3[] bvals = {new Vector3(12.0f, 0.25f, 0.0f), new Vector3(11.5f, 0.25f, 0.0f), new Vector3(13.0f, 0.25f, 0.0f), new Vector3(11.8f, 0.25f, 0.0f), new Vector3(11.4f, 0.25f, 0.0f)};
+			string[] closeCallTexts = {"Close Call!", "Showoff!", "Dangerous!", "Mad Man!", "Perfect!"};
+			Vector3[] gasCapOffsets = {new Vector3(12.0f, 0.25f, 0.0f), new Vector3(11.5f, 0.25f, 0.0f), new Vector3(13.0f, 0.25f, 0.0f), new Vector3(11.8f, 0.25f, 0.0f), new Vector3(11.4f, 0.25f, 0.0f)};
 			
 			// Spawn floating text
 			if(GameCamera.i.BirdsEyeCamera){
 				if(!GameManager.i.MultiplayerGame){
-					// earnedGasCaps must be 1 to 5 in single player, because it indexes avals and
-					// bvals. Anything else throws.
-					floatingText.Spawn(avals[earnedGasCaps-1] + " +" + earnedGasCaps);
-					floatingText.gasCapRenderer.transform.localPosition = bvals[earnedGasCaps-1];
+					// earnedGasCaps must be 1 to 5 in single player, because it indexes
+					// closeCallTexts and gasCapOffsets. Anything else throws.
+					floatingText.Spawn(closeCallTexts[earnedGasCaps-1] + " +" + earnedGasCaps);
+					floatingText.gasCapRenderer.transform.localPosition = gasCapOffsets[earnedGasCaps-1];
 				}else{
 					floatingText.Spawn("Close Call!");
 				}
 			}else{
 				if(!GameManager.i.MultiplayerGame){
-					FloatingTextUI.i.Show(avals[earnedGasCaps-1] + " +" + earnedGasCaps);
+					FloatingTextUI.i.Show(closeCallTexts[earnedGasCaps-1] + " +" + earnedGasCaps);
 				}else{
 					FloatingTextUI.i.Show("Close Call!");	
 				}
@@ -630,10 +630,10 @@ public class Motorcycle : MonoBehaviour {
 	/// With updateAudio, the loop clip plays when turning on and the end clip plays once when
 	/// turning off. Otherwise only the visuals change.
 	/// </summary>
-	public void SetFlames(bool st, bool updateAudio = false){
+	public void SetFlames(bool on, bool updateAudio = false){
 		
 		if(updateAudio){
-			if(st){
+			if(on){
 				boosterSource.clip = boostClip;
 				boosterSource.loop = true;
 				boosterSource.Play();
@@ -645,11 +645,11 @@ public class Motorcycle : MonoBehaviour {
 		}
 		
 		if(flameLight){
-			flameLight.enabled = st;
+			flameLight.enabled = on;
 		}
 		
 		foreach(ParticleEmitter emitter in flameEmitters){
-			emitter.emit = st;
+			emitter.emit = on;
 		}
 	}
 
@@ -721,25 +721,25 @@ public class Motorcycle : MonoBehaviour {
 		if(GameManager.i.MultiplayerGame && GameManager.i.Player == this){
 			MultiplayerManager.i.EndMatch(MatchEnd.Crash, this);
 			
-			string alias =  MultiplayerManager.i.Alias() + " crashed";
+			string crashMessage =  MultiplayerManager.i.Alias() + " crashed";
 			
 			// Assign a nickname for the crash
 			if(collisionLayer == Layers.Traffic || collisionLayer == Layers.Roadside){
-				string[] crashofs = {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
+				string[] crashLines = {"crashed into a vehicle", "didn't see that vehicle", "smashed into a vehicle"};
+				crashMessage =  MultiplayerManager.i.Alias() + " " + crashLines[Random.Range(0, crashLines.Length)];
 			}
 			else if(collisionLayer == Layers.RailMesh){
-				string[] crashofs = {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
+				string[] crashLines = {"smacked into a metal railing", "ate some metal", "rode too close to the edge"};
+				crashMessage =  MultiplayerManager.i.Alias() + " " + crashLines[Random.Range(0, crashLines.Length)];
 			}
 			else if(collisionLayer == Layers.Construction){
-				string[] crashofs = {"doesn't respect construction equipment", "nailed into some hazards"};
-				alias =  MultiplayerManager.i.Alias() + " " + crashofs[Random.Range(0, crashofs.Length)];
+				string[] crashLines = {"doesn't respect construction equipment", "nailed into some hazards"};
+				crashMessage =  MultiplayerManager.i.Alias() + " " + crashLines[Random.Range(0, crashLines.Length)];
 			}
 			
 			ByteStream data = new ByteStream();
 			data.Serialize((int)PacketType.CRASH);
-			data.Serialize(alias);
+			data.Serialize(crashMessage);
 			// The crash message is built before it is sent. Traffic and roadside share the vehicle
 			// lines, and other layers keep "crashed".
 			MultiplayerManager.SendPacket(data.Bytes, true);

@@ -134,7 +134,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
         // Friends and the player are ranked together, highest first, and the list is cut to
         // maxCount.
-        return ScortedScores(friendlyScores, playerScore, true, maxCount);
+        return SortedScores(friendlyScores, playerScore, true, maxCount);
     }
     public List<GlobalScore> AllScorers2(string leaderboardName, int maxCount)
     {
@@ -147,7 +147,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
         if (playerScoreDict.ContainsKey(leaderboardName))
             playerScore = playerScoreDict[leaderboardName];
 
-        List<GPGScore> scores = ScortedScores(friendlyScores, playerScore, true, maxCount);
+        List<GPGScore> scores = SortedScores(friendlyScores, playerScore, true, maxCount);
 
         List<GlobalScore> newScores = new List<GlobalScore>();
         foreach (GPGScore score in scores)
@@ -164,7 +164,7 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
     /// Drops friend entries that carry the player's id, keeps only the first entry for each friend,
     /// adds the player, and sorts in descending order. A maxCount of -1 means no limit.
     /// </summary>
-    public List<GPGScore> ScortedScores(List<GPGScore> friendScores, GPGScore playerScore, bool includePlayer, int maxCount)
+    public List<GPGScore> SortedScores(List<GPGScore> friendScores, GPGScore playerScore, bool includePlayer, int maxCount)
     {
     	string playerId = PlayerId();
 

@@ -161,8 +161,8 @@ public class PoliceCar : Car
 			{
 				// Speed scales from full at 0 degrees of heading down to 15 % at 45 degrees and
 				// beyond.
-				float maxAngle = Mathf.Lerp(1f, .15f, Mathf.InverseLerp(0, 45, Mathf.Abs(Mathf.DeltaAngle(0, transform.rotation.eulerAngles.y))));
-				float s = speed*maxAngle;
+				float headingSpeedFactor = Mathf.Lerp(1f, .15f, Mathf.InverseLerp(0, 45, Mathf.Abs(Mathf.DeltaAngle(0, transform.rotation.eulerAngles.y))));
+				float s = speed*headingSpeedFactor;
 				rigidbody.velocity = (transform.TransformDirection(Vector3.forward * s * speedMultiplier));
 			}
 			else

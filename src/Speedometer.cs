@@ -21,10 +21,10 @@ public class Speedometer : MonoBehaviour {
     
 	void Update () {
 		if (GameManager.i.Player) {
-            var n = GameManager.i.Player;
-            speed = n.VisibleSpeed();
+            var player = GameManager.i.Player;
+            speed = player.VisibleSpeed();
 
-            if (n.Speed > Motorcycle.MaxSpeed * .85f) {
+            if (player.Speed > Motorcycle.MaxSpeed * .85f) {
                 // The colour is only written on a change, to avoid touching the material every
                 // frame.
                 if (!redText) {

@@ -503,8 +503,8 @@ public class Store : SingletonScript<Store> {
         SetCategory(2);
     }
     
-    // shows how short of gas caps you are
-    private void ShowNotEnoughGasCapsDialog(string objectKind, int shortGasCaps) {
+    // shows that you are short of gas caps
+    private void ShowNotEnoughGasCapsDialog(string objectKind, int cost) {
         if(objectKind == "characters") {
             Dialog d = DialogManager.ShowTwoButtonDialog("Not Enough Gas Caps", "Sorry, you don't have enough gas caps for this character!", "Get Gas Caps", "Okay");
             d.bodyText.GetComponent<TextMeshWrapper>().lineLength = 28;
@@ -514,7 +514,7 @@ public class Store : SingletonScript<Store> {
             d.SetEvent("Button 1", gameObject, "ShowGasCapsEvent");
             d.SetEvent("Cancel Button", gameObject, "CloseDialogEvent");
         } else if(objectKind == "boosts") {
-            Dialog d = DialogManager.ShowTwoButtonDialog("Not Enough Gas Caps", "Sorry, you don't have the " + shortGasCaps.ToString("n0") + " gas caps for these boosts!", "Get Gas Caps", "Okay");
+            Dialog d = DialogManager.ShowTwoButtonDialog("Not Enough Gas Caps", "Sorry, you don't have the " + cost.ToString("n0") + " gas caps for these boosts!", "Get Gas Caps", "Okay");
             d.bodyText.GetComponent<TextMeshWrapper>().lineLength = 28;
             d.bodyText.GetComponent<TextMeshWrapper>().WrapText();
             d.bodyText.characterSize = 0.4f;

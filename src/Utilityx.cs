@@ -21,17 +21,17 @@ public static class Utilityx {
 		return firstLaunch == 0;
 	}
 
-	public static void SetVisibility(Transform trans, bool nenabled)
+	public static void SetVisibility(Transform trans, bool visible)
 	{
-		if(trans.renderer && trans.renderer.enabled != nenabled)
+		if(trans.renderer && trans.renderer.enabled != visible)
 		{
-			trans.renderer.enabled = nenabled;
+			trans.renderer.enabled = visible;
 		}
 		
 		foreach(Transform child in trans)
 		{
 			// Recursive walk
-			SetVisibility(child, nenabled);
+			SetVisibility(child, visible);
 		}
 	}
 
