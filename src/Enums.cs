@@ -93,7 +93,7 @@ public enum MatchEnd{
 }
 
 /// <summary>
-/// Both peers must keep the same order, since packets are likely told apart by these values.
+/// Both peers must keep the same order, since packets are told apart by these values.
 /// </summary>
 public enum PacketType{
 	DISCONNECT,

@@ -25,7 +25,6 @@ public class MissionsScreen : UIScreen {
 
   private static MissionsScreen s_Instance = null;
 
-  public MissionsScreen() {}
   public static MissionsScreen i {
     get {
       if(s_Instance == null) {

@@ -17,8 +17,6 @@ public class PlayServicesHighScoreManager : SingletonScript<PlayServicesHighScor
 
     public static event Action scoresUpdated;
 
-    static Comparison<GPGScore> gs;
-
     void OnEnable() 
     {
     	GPGManager.loadScoresFailedEvent += loadScoresFailed;

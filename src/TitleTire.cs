@@ -8,9 +8,6 @@ public class TitleTire : MonoBehaviour {
 
     public AudioCrumb bumpCrumb;
     Vector3 startScale;
-    public TitleTire() {
-        
-    }
 
     void OnEnable () {
         // Started by name so that StopCoroutine(string) in OnDisable can stop it.
