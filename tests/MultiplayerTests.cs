@@ -8,7 +8,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Job 9: this process runs one copy and a child process runs the host as the second copy; both
+/// This process runs one copy and a child process runs the host as the second copy; both
 /// tap Multiplayer and pair through the room stand-in on a free loopback port.
 /// </summary>
 public class MultiplayerTests
