@@ -19,7 +19,7 @@ public class BloodManager : SingletonScript<BloodManager>
 			return;
 
 		position.y = bloodPrefab.transform.position.y;
-		GameObject splat = (GameObject)Instantiate(bloodPrefab, position, Quaternion.Euler(0, Random.Range(0f, 360f), 0));
+		GameObject splat = Instantiate(bloodPrefab, position, Quaternion.Euler(0, Random.Range(0f, 360f), 0));
 		splat.transform.parent = transform;
 		splats.Add(splat);
 	}

@@ -21,7 +21,7 @@ public class GlobalManagers : MonoBehaviour {
 		{
 			if (globals[i] != null)
 			{
-				GameObject temp = Instantiate(globals[i]) as GameObject;
+				GameObject temp = Instantiate(globals[i]);
 				DontDestroyOnLoad(temp);
 				// Parenting under this persistent object keeps all the clones together with it
 				// across scene loads.

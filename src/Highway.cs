@@ -42,8 +42,8 @@ public class Highway : MonoBehaviour
 			HighwaySegment segment1 = segmentTrans.GetComponent<HighwaySegment>();
 			// Three copies per template mean a template can still be picked while up to three
 			// pieces stay visible.
-			HighwaySegment segment2 = Instantiate(segment1) as HighwaySegment;
-			HighwaySegment segment3 = Instantiate(segment1) as HighwaySegment;
+			HighwaySegment segment2 = Instantiate(segment1);
+			HighwaySegment segment3 = Instantiate(segment1);
 			
 			segment1.Highway = this;
 			segment2.Highway = this;

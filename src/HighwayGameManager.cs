@@ -60,7 +60,7 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
         if (highway == null) {
             // Only the first game instantiates the road; later games reuse it and just reset its
             // transform.
-            highway = Instantiate(HighwayManager.i.CurrentHighwayPrefab, initialHighwayPos, initialHighwayRot) as Highway;
+            highway = Instantiate(HighwayManager.i.CurrentHighwayPrefab, initialHighwayPos, initialHighwayRot);
         }
         else {
             highway.transform.position = initialHighwayPos;
@@ -129,11 +129,11 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
             // In Fugitive mode every eighth slot (0, 8, 16, 24) holds a police car instead of the
             // prefab at that index, so those indices in carIndexList go unused.
             if (GameManager.i.GameType == GameType.Fugitive && i%8 == 0) {
-                car = Instantiate(policePrefab) as Car;
+                car = Instantiate(policePrefab);
             }
             else
             {
-                car = Instantiate(botPrefabs[index]) as Car;                
+                car = Instantiate(botPrefabs[index]);                
             }
             car.transform.parent = vehiclesTransform;
             car.Setup();
@@ -141,14 +141,14 @@ public class HighwayGameManager : SingletonScript<HighwayGameManager> {
         }
         for (int i=0; i<HazardPoolCount;i++) {
             int index = hazardIndexList[i];
-            Hazard hazard = Instantiate(hazardPrefabs[index]) as Hazard;
+            Hazard hazard = Instantiate(hazardPrefabs[index]);
             hazard.transform.parent = hazardTransform;
             hazard.Setup();
             hazardsList.Add(hazard);
         }
         for (int i=0; i<RoadBlockPoolCount;i++) {
             int index = roadBlockIndexList[i];
-            RoadBlock roadblock = Instantiate(roadBlockPrefabs[index]) as RoadBlock;
+            RoadBlock roadblock = Instantiate(roadBlockPrefabs[index]);
             roadblock.transform.parent = roadBlocksTransform;
             roadblock.Setup();
             roadBlocksList.Add(roadblock);

@@ -75,7 +75,7 @@ public class HighwaySegment : MonoBehaviour
 			}
 			previousSignIndex = index;
 			
-			GameObject g = Instantiate(roadsideSignPrefabs[index]) as GameObject;
+			GameObject g = Instantiate(roadsideSignPrefabs[index]);
 			g.transform.position = new Vector3(g.transform.position.x, g.transform.position.y + signsYOffset, signZ);
 
 			g.transform.parent = signsTransform;

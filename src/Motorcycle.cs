@@ -204,7 +204,7 @@ public class Motorcycle : MonoBehaviour {
 		
 		// Grab the selected ragdoll prefab and make an instance
 		var ragdollPrefab = CharacterManager.i.CharacterRagdoll(characterID);
-		riderRagdoll = Instantiate(ragdollPrefab) as Ragdoll;
+		riderRagdoll = Instantiate(ragdollPrefab);
 		// The ragdoll is created hidden, ready for a crash, and is removed in OnDestroy.
 		riderRagdoll.gameObject.SetActive(false);
 		

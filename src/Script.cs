@@ -8,6 +8,6 @@ public class Script : MonoBehaviour
 {
 	public static T Instantiate<T>(T original) where T : Object
 	{
-		return (T)Object.Instantiate(original);
+		return Object.Instantiate(original);
 	}
 }

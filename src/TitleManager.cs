@@ -194,7 +194,7 @@ public class TitleManager : SingletonScript<TitleManager>
 			Destroy(highway.gameObject);
 		}
 
-		highway = Instantiate(HighwayManager.i.CurrentHighwayPrefab) as Highway;
+		highway = Instantiate(HighwayManager.i.CurrentHighwayPrefab);
 		highway.Show();
 
 		darkenRenderers.Clear();
@@ -690,7 +690,7 @@ public class TitleManager : SingletonScript<TitleManager>
 		}
 
 		var moto = Instantiate(CharacterManager.i.CharacterPrefab(characterID),
-			motorcycleTransform.position, motorcycleTransform.rotation) as Motorcycle;
+			motorcycleTransform.position, motorcycleTransform.rotation);
 
 		moto.enabled = false;
 		moto.ScoreCollider.enabled = false;
@@ -857,7 +857,7 @@ public class TitleManager : SingletonScript<TitleManager>
 
 	void SettingsPressed()
 	{
-		var dialog = Instantiate(settingsDialog) as Dialog;
+		var dialog = Instantiate(settingsDialog);
 		dialog.SetEvent("Done Button", dialog.gameObject, "Close");
 	}
 

@@ -43,7 +43,7 @@ public class VOManager : SingletonScript<VOManager>
 		{
 			if (prefab != null && prefab.characterID == characterID)
 			{
-				vo = (CharacterVO)Instantiate(prefab);
+				vo = Instantiate(prefab);
 				vo.transform.parent = transform;
 				loaded[characterID] = vo;
 				return vo;
