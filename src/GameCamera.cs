@@ -381,7 +381,7 @@ public class GameCamera : SingletonScript<GameCamera>
     float length = 0.25f;
 
     CameraState = CameraState.Moving;
-    Camera.main.fieldOfView = 60.0f;
+    Camera.main.fieldOfView = CameraUtilities.defaultFOV;
 
     while (timer < length)
     {

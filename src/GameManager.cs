@@ -140,7 +140,7 @@ public class GameManager : SingletonScript<GameManager> {
     StopCoroutine("SlowMoHelper");
     Time.timeScale = 1;
     playingAgain = false;
-    Camera.main.fieldOfView = 60;
+    Camera.main.fieldOfView = CameraUtilities.defaultFOV;
     totalMedicalCosts = 0;
     earnedGasCaps = 0;
     Debugx.Log("ng1");
@@ -296,7 +296,7 @@ public class GameManager : SingletonScript<GameManager> {
       // first pass breaks out at once so testing never blocks.
       while (true) {
         ByteStream opponentInGameBytes = new ByteStream();
-        opponentInGameBytes.Serialize(6);
+        opponentInGameBytes.Serialize((int)PacketType.OPPONENT_IN_GAME);
         MultiplayerManager.SendPacket(opponentInGameBytes.Bytes, true);
         float timer = 0;
         while (!MultiplayerManager.i.OpponentInGame && !Application.isEditor && timer < 1) {
@@ -417,7 +417,7 @@ public class GameManager : SingletonScript<GameManager> {
       // so on every 5 seconds.
       float increaseSpeedTo = Mathf.Clamp(multiplayerMotorcycleSpeed + 8, 0, Motorcycle.MaxSpeed);
       ByteStream bytes = new ByteStream();
-      bytes.Serialize(9);
+      bytes.Serialize((int)PacketType.INCREASE_SPEED);
       bytes.Serialize(increaseSpeedTo);
       MultiplayerManager.SendPacket(bytes.Bytes, true);
       // The packet goes out about 0.1 seconds before the local change, giving the remote side a
@@ -473,7 +473,7 @@ public class GameManager : SingletonScript<GameManager> {
   void FixedUpdate() {
     if (MultiplayerGame && gameActive && MultiplayerManager.i.MatchReady()) {
       ByteStream stateBytes = new ByteStream();
-      stateBytes.Serialize(10);
+      stateBytes.Serialize((int)PacketType.MOTORCYCLE_UPDATE);
       stateBytes.Serialize(NetworkTime.Time());
       stateBytes.Serialize(player.transform.position.x);
       // The server always sends a zero z offset, and the client sends its own offset from the
@@ -564,7 +564,7 @@ public class GameManager : SingletonScript<GameManager> {
 
       if (MultiplayerGame) {
         ByteStream packetBytes = new ByteStream();
-        packetBytes.Serialize(11);
+        packetBytes.Serialize((int)PacketType.SCORE);
         packetBytes.Serialize(scoringMotorcycle.Score);
         MultiplayerManager.SendPacket(packetBytes.Bytes, true);
       }
@@ -954,7 +954,7 @@ public class GameManager : SingletonScript<GameManager> {
 
     Time.timeScale = 1;
     slowMoAudioObj.audio.Stop();
-    Camera.main.fieldOfView = 60;
+    Camera.main.fieldOfView = CameraUtilities.defaultFOV;
     StartCoroutine(EndGameHelper());
   }
 
