@@ -8,7 +8,6 @@ public class ChallengesUI : UIScreen {
   public TextMesh descriptionText;
   float visibleSeconds = 4;
 
-  public ChallengesUI() {}
   public static ChallengesUI i {
     get {
       if(s_Instance == null) {

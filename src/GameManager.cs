@@ -778,8 +778,7 @@ public class GameManager : SingletonScript<GameManager> {
         continue;
       }
 
-      FloatingText text;
-      text = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * 0.8f, Quaternion.identity);
+      FloatingText text = Instantiate(endGameFloatingTextPrefab, motorcycleCrashed.RiderRagdoll.bipedTransform.transform.position + Vector3.up * 0.8f, Quaternion.identity);
       text.moveVel = Vector3.up * 0.675f;
       text.Spawn(brokenBoneNames[i]);
 
